@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+namespace Prime31
+{
+	public class StoreKitEventListener : MonoBehaviour
+	{
+	
+
+	}
+}

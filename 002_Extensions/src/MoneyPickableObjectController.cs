@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class MoneyPickableObjectController : BasePickupableObjectController
+{
+	[SerializeField] protected int countCoins = 20;
+	
+	public int CountCoins => countCoins;
+	
+	protected override BasePickupController FindPickupController(GameObject gObject)
+	{
+		MoneyPickupController basePickupController = gObject.GetComponent<MoneyPickupController>();
+		
+		return basePickupController;
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class WeaponPickupableObjectController : BasePickupableObjectController
+{
+	[SerializeField] protected EWeaponType weaponType;
+	
+	public EWeaponType WeaponType => weaponType;
+
+	protected override BasePickupController FindPickupController(GameObject gObject)
+	{
+		WeaponPickupController basePickupController = gObject.GetComponent<WeaponPickupController>();
+		
+		return basePickupController;
+	}
+}
