@@ -1,0 +1,129 @@
+// Stands in for Unity's Transform: the hierarchy and local/world position, rotation and scale.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Transform : Component, IEnumerable
+	{
+		internal readonly List<Transform> children = new List<Transform>();
+		Transform parentTransform;
+		public Vector3 localPosition = Vector3.zero;
+		public Quaternion localRotation = Quaternion.identity;
+		public Vector3 localScale = Vector3.one;
+
+		public Transform parent { get => parentTransform; set => SetParent(value, true); }
+		public Transform root => parentTransform == null ? this : parentTransform.root;
+		public int childCount => children.Count;
+		public Transform GetChild(int index) => children[index];
+		public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
+		public bool hasChanged { get; set; }
+
+		public void SetParent(Transform newParent) => SetParent(newParent, true);
+		public void SetParent(Transform newParent, bool worldPositionStays)
+		{
+			Vector3 pos = position, scale = lossyScale;
+			Quaternion rot = rotation;
+			var before = Engine.ActivityOf(gameObject);
+			parentTransform?.children.Remove(this);
+			parentTransform = newParent;
+			newParent?.children.Add(this);
+			if (worldPositionStays)
+			{
+				position = pos;
+				rotation = rot;
+				Vector3 ps = newParent == null ? Vector3.one : newParent.lossyScale;
+				localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+			}
+			Engine.ActivityChanged(before);
+		}
+		static float Div(float a, float b) => b == 0f ? a : a / b;
+		public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
+		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentTransform) if (t == p) return true; return false; }
+		public Transform Find(string path)
+		{
+			Transform t = this;
+			foreach (var part in path.Split('/'))
+			{
+				t = t.children.Find(c => c.name == part);
+				if (t == null) return null;
+			}
+			return t;
+		}
+		public Transform FindChild(string path) => Find(path);
+		public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
+		public void SetSiblingIndex(int i) { if (parentTransform == null) return; parentTransform.children.Remove(this); parentTransform.children.Insert(Mathf.Clamp(i, 0, parentTransform.children.Count), this); }
+		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+		public void SetAsFirstSibling() => SetSiblingIndex(0);
+
+		public Vector3 position
+		{
+			get => parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition);
+			set => localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
+		}
+		public Quaternion rotation
+		{
+			get => parentTransform == null ? localRotation : parentTransform.rotation * localRotation;
+			set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
+		}
+		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+		public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
+		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+		public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
+		public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
+		public Matrix4x4 localToWorldMatrix => parentTransform == null ? Matrix4x4.TRS(localPosition, localRotation, localScale) : parentTransform.localToWorldMatrix * Matrix4x4.TRS(localPosition, localRotation, localScale);
+
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			var local = localPosition + localRotation * Vector3.Scale(localScale, p);
+			return parentTransform == null ? local : parentTransform.TransformPoint(local);
+		}
+		public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			var q = parentTransform == null ? p : parentTransform.InverseTransformPoint(p);
+			var v = Quaternion.Inverse(localRotation) * (q - localPosition);
+			return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
+		}
+		public Vector3 TransformDirection(Vector3 d) => rotation * d;
+		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+		public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
+		public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
+
+		public void Translate(Vector3 t) => Translate(t, Space.Self);
+		public void Translate(Vector3 t, Space relativeTo) => position += relativeTo == Space.Self ? TransformDirection(t) : t;
+		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
+		public void Translate(Vector3 t, Transform relativeTo) => position += relativeTo == null ? t : relativeTo.TransformDirection(t);
+		public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
+		public void Rotate(Vector3 euler, Space relativeTo)
+		{
+			var q = Quaternion.Euler(euler);
+			if (relativeTo == Space.Self) localRotation = localRotation * q;
+			else rotation = q * rotation;
+		}
+		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
+		public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
+		public void Rotate(Vector3 axis, float angle, Space relativeTo)
+		{
+			if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+		}
+		public void RotateAround(Vector3 point, Vector3 axis, float angle)
+		{
+			var q = Quaternion.AngleAxis(angle, axis);
+			position = point + q * (position - point);
+			rotation = q * rotation;
+		}
+		public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
+		public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
+		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
+		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		{
+			var dir = worldPosition - position;
+			if (dir.sqrMagnitude > 1E-10f) rotation = Quaternion.LookRotation(dir, worldUp);
+		}
+	}
+
+	public enum Space { World, Self }
+}
