@@ -50,6 +50,12 @@ namespace UnityEngine
 		public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
 		public static void Seconds(float seconds) => Frames(Mathf.CeilToInt(seconds / FrameTime - 0.001f));
 
+		/// <summary>Sends a message to every active behaviour of the scene, as the player does with OnApplicationPause.</summary>
+		public static void Broadcast(string message, object arg)
+		{
+			foreach (var mb in Live()) if (mb.isActiveAndEnabled && !mb.gameObject.isAsset) Messages.Send(mb, message, arg, true);
+		}
+
 		static List<MonoBehaviour> Live() => behaviours.Where(b => !b.destroyed).ToList();
 
 		/// <summary>Destroys every object without messages and clears the loop, the registries and the clock (tests).</summary>
