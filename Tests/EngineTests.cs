@@ -108,7 +108,7 @@ public class EngineTests : GameTestBase
 		TcpListener server = new TcpListener(IPAddress.Loopback, 0);
 		server.Start();
 		int port = ((IPEndPoint)server.LocalEndpoint).Port;
-		Task serving = Task.Run(() =>
+		Task.Run(() =>
 		{
 			using (TcpClient client = server.AcceptTcpClient())
 			{
@@ -121,7 +121,6 @@ public class EngineTests : GameTestBase
 		});
 
 		Assert.True(CheckInternetThroughProxy(port));
-		serving.Wait(5000);
 		server.Stop();
 
 		// The port is closed now: the request is refused.

@@ -94,8 +94,6 @@ namespace UnityEngine
 
 		public static int NameToLayer(string layerName) { return System.Array.IndexOf(names, layerName); }
 
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] ?? "" : ""; }
-
 		public static int GetMask(params string[] layerNames)
 		{
 			int mask = 0;
@@ -118,7 +116,7 @@ namespace UnityEngine
 		{
 			List<Collider> result = new List<Collider>();
 			foreach (Collider c in Object.FindObjectsOfType<Collider>())
-				if (c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0)
+				if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0)
 					result.Add(c);
 			return result;
 		}
@@ -166,7 +164,10 @@ namespace UnityEngine
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
 					if ((all[i].isTrigger || all[j].isTrigger) && all[i].gameObject != all[j].gameObject && bounds[i].Intersects(bounds[j]))
-						now[(all[i].GetInstanceID(), all[j].GetInstanceID())] = (all[i], all[j]);
+					{
+						int a = all[i].GetInstanceID(), b = all[j].GetInstanceID();
+						now[(Mathf.Min(a, b), Mathf.Max(a, b))] = (all[i], all[j]);
+					}
 
 			var before = touching;
 			touching = now;

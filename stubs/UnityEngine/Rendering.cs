@@ -13,6 +13,7 @@ namespace UnityEngine
 		public bool enabled = true;
 		public Material sharedMaterial;
 		public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
+		public bool receiveShadows = true;
 
 		[System.NonSerialized] Material instance;	// a clone makes its own copy
 
@@ -76,7 +77,6 @@ namespace UnityEngine
 
 	public class Shader : Object
 	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
 	}
 
 	public class Texture : Object
