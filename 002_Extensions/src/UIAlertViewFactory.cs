@@ -56,7 +56,7 @@ public class UIAlertViewFactory : MonoBehaviour
 		}
 
 		UIRoot root = FindObjectOfType<UIRoot>();
-		GameObject alertViewObject = root ? NGUITools.AddChild(root.gameObject, prefab) : Instantiate(prefab);
+		GameObject alertViewObject = root ? Instantiate(prefab, root.transform) : Instantiate(prefab);
 		T alertView = alertViewObject.GetComponent<T>();
 		alertView.SetCallback(alertCallbackTarget, alertCallbackMethod);
 

@@ -29,7 +29,7 @@ public class UIGridExt : UIGrid
 	}
 	public GameObject AddCell(GameObject prefab, bool reposition)
 	{
-		GameObject cell = NGUITools.AddChild(gameObject, prefab);
+		GameObject cell = Instantiate(prefab, transform);
 		if (reposition)
 		{
 			Reposition();
