@@ -24,16 +24,16 @@ public enum EDeviceVersion
 
 public enum Locale {
 	English=1,
-	French,
-	German,
-	Italian,
-	Japanese,
-	Korean,
-	Netherlands,
-	Portuguese,
-	Russian,
-	Spanish,
-	Swedish,
+	FR,
+	DE,
+	IT,
+	JA,
+	KORE,
+	NL,
+	PT,
+	RU,
+	ES,
+	SV,
 	undefined=0
 	}
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Extensions;
 
 /// <summary>
 /// Waits TimeToActivate seconds with a countdown marker at the pickup spot, then damages enemies

@@ -177,7 +177,7 @@ public class EnemyCharacterController : CharacterController
     
     this.meshGroupTransform.localPosition = this.meshGroupTransformDefaultPosition;
     this.enemyAI = this.GetComponent<BaseEnemyAI>();
-    this.enemyAI.ParentCtrl = (CharacterController) this;
+    this.enemyAI.ParentCtrl = this;
     this.characterData = (CharacterData) this.currentZombieData;
     this.lastSetDestinationTime = Time.time - this.setDestinationPeriod * Random.Range(0.6f, 1.4f);
     this.targetNavMeshAgentRadius = this.navMeshAgent.radius;
@@ -328,7 +328,7 @@ public class EnemyCharacterController : CharacterController
     this.selfOnDeadSpawner = NGUITools.AddChild<SpawnerController>(this.ParentTranfromForSpawn.gameObject);
     this.selfOnDeadSpawner.spawnDesc = SpawnDesc.CreateDefaultSpawn();
     this.selfOnDeadSpawner.prototypeCtrl = this.spawnedEntityOnDead;
-    this.selfOnDeadSpawner.Setup(this.stack, (SpawnCheckForSpawnerController) null, this.ParentTranfromForSpawn, this.Transfrom.position, (object) null);
+    this.selfOnDeadSpawner.Setup(this.stack, (ISpawnableChecker) null, this.ParentTranfromForSpawn, this.Transfrom.position, (SpawnAreaDesc) null);
     this.selfOnDeadSpawner.transform.position = this.GetPosition();
   }
 
@@ -342,7 +342,7 @@ public class EnemyCharacterController : CharacterController
       EnemiesSpawnerController enemiesSpawnerController = NGUITools.AddChild<EnemiesSpawnerController>(this.ParentTranfromForSpawn.gameObject);
       enemiesSpawnerController.spawnDesc = this.currentZombieData.spawnDesc;
       enemiesSpawnerController.prototypeCtrl = this.currentZombieData.spawnedZombieOnDead;
-      enemiesSpawnerController.Setup((ZombieCharacterData) ((EnemyCharacterController) this.currentZombieData.spawnedZombieOnDead).zombieData.Clone(), BaseGameLogic.Instance.enemisObjectsStacks[enemiesSpawnerController.prototypeCtrl.Name], (SpawnCheckForSpawnerController) new ZombieSpawnChecker(), this.ParentTranfromForSpawn, this.Transfrom.position, (object) null);
+      enemiesSpawnerController.Setup((ZombieCharacterData) ((EnemyCharacterController) this.currentZombieData.spawnedZombieOnDead).zombieData.Clone(), BaseGameLogic.Instance.enemisObjectsStacks[enemiesSpawnerController.prototypeCtrl.Name], (ISpawnableChecker) new ZombieSpawnChecker(), this.ParentTranfromForSpawn, this.Transfrom.position, (SpawnAreaDesc) null);
       enemiesSpawnerController.transform.position = this.GetPosition();
     }
     if ( (Object) this.spawnedEntityOnDead != (Object) null && (double) Random.Range(0, GameConstants.maxPercentForRandomRande) < (double) this.chanceForSpawnEntityOnDead )
@@ -455,7 +455,7 @@ public class EnemyCharacterController : CharacterController
   }
 
   [SerializeField]
-  protected System.Collections.Generic.List<CharacterController.DistanceObstacleAvoidanceTypeData> distancesObstacleAvoidanceTypeData = new System.Collections.Generic.List<CharacterController.DistanceObstacleAvoidanceTypeData>();
+  protected System.Collections.Generic.List<DistanceObstacleAvoidanceTypeData> distancesObstacleAvoidanceTypeData = new System.Collections.Generic.List<DistanceObstacleAvoidanceTypeData>();
   
   private System.Collections.IEnumerator RemoveSelfFromScene(float hideBodyDelay, float removeBodyDelay, float duration)
   {
@@ -524,8 +524,8 @@ public class EnemyCharacterController : CharacterController
 
   private void SetupDistanceObstacleAvoidanceType(float distanceToTarget)
   {
-    this.distancesObstacleAvoidanceTypeData.Sort((System.Comparison<CharacterController.DistanceObstacleAvoidanceTypeData>) ((x, y) => y.distance.CompareTo(x.distance)));
-    foreach ( CharacterController.DistanceObstacleAvoidanceTypeData avoidanceTypeData in this.distancesObstacleAvoidanceTypeData )
+    this.distancesObstacleAvoidanceTypeData.Sort((System.Comparison<DistanceObstacleAvoidanceTypeData>) ((x, y) => y.distance.CompareTo(x.distance)));
+    foreach ( DistanceObstacleAvoidanceTypeData avoidanceTypeData in this.distancesObstacleAvoidanceTypeData )
     {
       if ( (double) distanceToTarget > (double) avoidanceTypeData.distance )
       {

@@ -47,7 +47,7 @@ public class HunterAI : BaseEnemyAI
 	{
 		Vector3 ctrlPosition = ParentCtrl.GetPosition();
 
-		if(EnemyState == EEnemyState.stand)
+		if(EnemyState == EEnemyState.undefined)
 			EnemyState = EEnemyState.run;
 
 		if(EnemyState == EEnemyState.die)	//если сдох - не надо чапать

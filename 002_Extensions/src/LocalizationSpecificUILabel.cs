@@ -5,7 +5,7 @@ using System.Collections.Generic;
 [Serializable]
 public class UILabelData
 {
-    public Locale locale = Locale.ru;
+    public Locale locale = Locale.RU;
     public UIFont uiFont;
     public FontStyle fontStyle;
     public int fontSize = 12;
@@ -104,7 +104,7 @@ public class LocalizationSpecificUILabel : MonoBehaviour
             {
                 result = uiLabelData;
             }
-            else if(defaultData == null && uiLabelData.locale == Locale.ru)
+            else if(defaultData == null && uiLabelData.locale == Locale.RU)
             {
                 defaultData = uiLabelData;
             }

@@ -63,7 +63,7 @@ public class MoveAndDeadAI : BaseEnemyAI
 	
 	public override Vector3 UpdateMovement()
 	{
-		if(EnemyState == EEnemyState.stand)
+		if(EnemyState == EEnemyState.undefined)
 			EnemyState = EEnemyState.run;
 		Vector3 ctrlPosition = ParentCtrl.GetPosition();
 

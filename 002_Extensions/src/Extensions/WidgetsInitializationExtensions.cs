@@ -3,14 +3,10 @@ using System.Collections.Generic;
 
 namespace Extensions
 {
-	public class WidgetsInitializationExtensions
+	public static class WidgetsInitializationExtensions
 	{
-		public WidgetsInitializationExtensions ()
-		{
-		}
-		
 		// init label
-		public static void InitializeLabelWithTextSafely(UILabel label, string text)
+		public static void InitializeLabelWithTextSafely(this UILabel label, string text)
 		{
 			// Null or empty text clears and hides the label; a null label is ignored.
 			if(string.IsNullOrEmpty(text))
@@ -145,7 +141,7 @@ namespace Extensions
 		}
 		
 		public static void InitializeButtonWithTextSafely(
-			UIButton button, string text)
+			this UIButton button, string text)
 		{
 			if(string.IsNullOrEmpty(text))
 			{

@@ -1,0 +1,16 @@
+public enum EGameEvent
+{
+	OnGameStateChanged,
+	OnGameSettingsChanged,
+	OnSoundToggle,
+	OnPlayerDataChanged,
+	OnPlayerSpawn,
+	OnPlayerTakeDamage,
+	OnPlayerWeaponChanged,
+	OnGameEntitySpawn,
+	OnEnemyStateChanged,
+	OnEnemyDead,
+	OnRemoveEnemy,
+	OnBulletDamageInfliction,
+	OnDestroyPickupableObject
+}

@@ -1,0 +1,13 @@
+public enum EGameState
+{
+	undefined,
+	prepare,
+	game,
+	pause,
+	resume,
+	endGame,
+	settings,
+	freeGift,
+	lottery,
+	top
+}

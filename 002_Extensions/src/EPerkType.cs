@@ -1,0 +1,12 @@
+public enum EPerkType
+{
+	FireBullets,
+	SpeedUp,
+	Armor,
+	Health,
+	AirStrike,
+	ShahidBelt,
+	MaxHealth,
+	RapidOfFire,
+	IncreaseDamage
+}

@@ -1,0 +1,7 @@
+public enum ESpawnZoneType
+{
+	Top,
+	Bottom,
+	Left,
+	Right
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Asked by a spawner before each countdown step; false holds the spawner back.
+/// </summary>
+public interface ISpawnableChecker
+{
+	bool CanSpawn();
+}

@@ -1,0 +1,6 @@
+public class InAppPurchaseProduct
+{
+	public string storeProductId = string.Empty;
+	public string storePriceLabel = string.Empty;
+	public int sortingOrder;
+}
