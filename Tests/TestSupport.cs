@@ -14,6 +14,8 @@ public abstract class GameTestBase : IDisposable
 	{
 		Directory.CreateDirectory(dataDir);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+		// No test reaches outside this machine: requests go to a closed local port unless a test sets a server.
+		Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:9");
 		Engine.Reset();
 		UnityEngine.Random.InitState(1);
 	}

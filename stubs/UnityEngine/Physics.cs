@@ -154,7 +154,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Run once per frame after FixedUpdate: every overlapping pair where one collider is a trigger gets
-		/// OnTriggerEnter (new), OnTriggerStay (still) or OnTriggerExit (parted) on both objects.
+		/// OnTriggerEnter (new), OnTriggerStay (still) or OnTriggerExit (parted) on both objects. As in the engine,
+		/// one of the two must have a Rigidbody (on its object or a parent): static colliders don't trigger each other.
 		/// </summary>
 		internal static void SendTriggerMessages()
 		{
@@ -163,7 +164,7 @@ namespace UnityEngine
 			var now = new Dictionary<(int, int), (Collider, Collider)>();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
-					if ((all[i].isTrigger || all[j].isTrigger) && all[i].gameObject != all[j].gameObject && bounds[i].Intersects(bounds[j]))
+					if ((all[i].isTrigger || all[j].isTrigger) && all[i].gameObject != all[j].gameObject && (all[i].GetComponentInParent<Rigidbody>() != null || all[j].GetComponentInParent<Rigidbody>() != null) && bounds[i].Intersects(bounds[j]))
 					{
 						int a = all[i].GetInstanceID(), b = all[j].GetInstanceID();
 						now[(Mathf.Min(a, b), Mathf.Max(a, b))] = (all[i], all[j]);
