@@ -17,7 +17,17 @@ public static class NGUITools
 	/// <summary>A new child object holding a T, on the parent's layer with an identity local transform.</summary>
 	public static T AddChild<T>(GameObject parent) where T : Component
 	{
-		GameObject go = new GameObject(typeof(T).Name);
+		return Attach(parent, new GameObject(typeof(T).Name)).AddComponent<T>();
+	}
+
+	/// <summary>A copy of the prefab as a child, on the parent's layer with an identity local transform.</summary>
+	public static GameObject AddChild(GameObject parent, GameObject prefab)
+	{
+		return Attach(parent, (GameObject)Object.Instantiate(prefab));
+	}
+
+	static GameObject Attach(GameObject parent, GameObject go)
+	{
 		if (parent != null)
 		{
 			go.transform.parent = parent.transform;
@@ -26,7 +36,7 @@ public static class NGUITools
 		go.transform.localPosition = Vector3.zero;
 		go.transform.localRotation = Quaternion.identity;
 		go.transform.localScale = Vector3.one;
-		return go.AddComponent<T>();
+		return go;
 	}
 
 	/// <summary>Destroys at the end of the frame; a GameObject leaves its parent at once.</summary>
