@@ -56,7 +56,7 @@ public class UIAlertViewFactory : MonoBehaviour
 		}
 
 		UIRoot root = FindObjectOfType<UIRoot>();
-		GameObject alertViewObject = root ? Instantiate(prefab, root.transform) : Instantiate(prefab);
+		GameObject alertViewObject = NGUITools.AddChild(root ? root.gameObject : null, prefab);
 		T alertView = alertViewObject.GetComponent<T>();
 		alertView.SetCallback(alertCallbackTarget, alertCallbackMethod);
 

@@ -29,7 +29,7 @@ public class UIGridExt : UIGrid
 	}
 	public GameObject AddCell(GameObject prefab, bool reposition)
 	{
-		GameObject cell = Instantiate(prefab, transform);
+		GameObject cell = NGUITools.AddChild(gameObject, prefab);
 		if (reposition)
 		{
 			Reposition();
