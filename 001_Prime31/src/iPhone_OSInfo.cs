@@ -23,7 +23,7 @@ public enum EDeviceVersion
 }
 
 public enum Locale {
-	English=1,
+	EN=1,
 	FR,
 	DE,
 	IT,
