@@ -10,6 +10,7 @@ namespace Host
 		{
 			SceneManager.RegisterScene("Start", () => new GameObject("StartManager").AddComponent<StartManager>());
 			SceneManager.RegisterScene("Game", () => { });
+			HostPrefabs.RegisterAlertViews();
 		}
 	}
 }

@@ -46,6 +46,12 @@ namespace UnityEngine
 			return transform.position + transform.rotation * local;
 		}
 
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			Rect r = pixelRect;
+			return ViewportToWorldPoint(new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z));
+		}
+
 		/// <summary>A ray from the near plane through the viewport point.</summary>
 		public Ray ViewportPointToRay(Vector3 position)
 		{
