@@ -109,16 +109,16 @@ public class CoreTests : GameTestBase
 	{
 		Parameter parameter = new Parameter();
 		typeof(Parameter).GetField("baseValue", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(parameter, 100f);
-		StatModificatorMultiplier tenPercent = new StatModificatorMultiplier(false, -1f, 0.1f);
+		StatModificatorMultiplier half = new StatModificatorMultiplier(false, -1f, 0.5f);
 		StatModificatorMultiplier quarter = new StatModificatorMultiplier(false, -1f, 0.25f);
 
-		parameter.AddModificator(tenPercent);
-		parameter.AddModificator(tenPercent);
+		parameter.AddModificator(half);
+		parameter.AddModificator(half);
 		parameter.AddModificator(quarter);
 		parameter.AddModificator(new StatModificatorSummand(false, -1f, 5));
-		Assert.Equal(140f, parameter.Value);
+		Assert.Equal(180f, parameter.Value);
 
 		parameter.RemoveModificator(quarter);
-		Assert.Equal(115f, parameter.Value);
+		Assert.Equal(155f, parameter.Value);
 	}
 }
