@@ -8,6 +8,7 @@ namespace Host
 	{
 		public static void Register()
 		{
+			HostGameplayPrefabs.Register();
 			SceneManager.RegisterScene("Start", () => new GameObject("StartManager").AddComponent<StartManager>());
 			SceneManager.RegisterScene("Game", () => { });
 		}
