@@ -1,3 +1,4 @@
+using UnityEngine;
 public class PerkPickupController : BasePickupController
 {
 	public override void Pickup(BasePickupableObjectController basePickupableObjectController)
