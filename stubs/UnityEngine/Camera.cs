@@ -58,5 +58,11 @@ namespace UnityEngine
 			Rect r = pixelRect;
 			return ViewportPointToRay(new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z));
 		}
+
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			Rect r = pixelRect;
+			return ViewportToWorldPoint(new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z));
+		}
 	}
 }
