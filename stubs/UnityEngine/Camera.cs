@@ -64,5 +64,6 @@ namespace UnityEngine
 			Rect r = pixelRect;
 			return ViewportPointToRay(new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z));
 		}
+
 	}
 }
