@@ -9,8 +9,9 @@ namespace Host
 		public static void Register()
 		{
 			HostGameplayPrefabs.Register();
+			GameScene.Register();
 			SceneManager.RegisterScene("Start", () => new GameObject("StartManager").AddComponent<StartManager>());
-			SceneManager.RegisterScene("Game", () => { });
+			SceneManager.RegisterScene("Game", GameScene.Build);
 			HostPrefabs.RegisterAlertViews();
 		}
 	}

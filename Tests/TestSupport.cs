@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -25,4 +26,44 @@ public abstract class GameTestBase : IDisposable
 		Engine.Reset();
 		try { Directory.Delete(dataDir, true); } catch (IOException) { }
 	}
+}
+
+/// <summary>Tests that play the game through Host's scenes and typed commands, as a player would.</summary>
+public abstract class HostTestBase : GameTestBase
+{
+	protected readonly Host.HostCommands host = new Host.HostCommands(TextWriter.Null);
+
+	/// <summary>Starts the game as `dotnet run --project Host` does, up to the Game scene's first frames.</summary>
+	protected void StartGame()
+	{
+		Engine.Reset();
+		Host.HostScenes.Register();
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Start");
+		Engine.Frames(5);
+	}
+
+	/// <summary>Starts the game, passes the tutorial, and starts again: the lobby shows (the free gift is not due for an hour).</summary>
+	protected void StartGameInLobby()
+	{
+		StartGame();
+		Run("click TutorialEndButton", "frames 2");
+		PlayerPrefsManager.SetInt("freeGift_seconds_key", 3600);
+		PlayerPrefsManager.SetString("freeGift_date_key", StringTools.GetStringFromDate(DateTime.Now));
+		StartGame();
+	}
+
+	protected void Run(params string[] commands)
+	{
+		foreach (var command in commands) host.Run(command);
+	}
+
+	protected string Screen()
+	{
+		var text = new StringWriter();
+		Host.HostScreen.Print(text);
+		return text.ToString();
+	}
+
+	protected static GameObject Find(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+	protected static PlayerCharacterController Player => BaseGameLogic.Instance.PlayerCharacterController;
 }

@@ -1,18 +1,31 @@
 // Stands in for NGUI's EventDelegate: a callback kept in a list (button clicks, tween ends), optionally run once.
 using System.Collections.Generic;
 
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
 	public bool oneShot;
 	Callback mCallback;
+	[UnityEngine.SerializeField] UnityEngine.MonoBehaviour mTarget;
+	[UnityEngine.SerializeField] string mMethodName;
 
 	public EventDelegate(Callback call) { mCallback = call; }
+	/// <summary>A delegate set in the inspector: a method of a target component, found by name when it runs.</summary>
+	public EventDelegate(UnityEngine.MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; }
 
 	public void Execute()
 	{
 		if (mCallback != null) mCallback();
+		else if (mTarget != null)
+			for (System.Type type = mTarget.GetType(); type != null; type = type.BaseType)
+			{
+				var method = type.GetMethod(mMethodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
+				if (method == null) continue;
+				method.Invoke(mTarget, null);
+				return;
+			}
 	}
 
 	/// <summary>Runs each delegate of the list; one-shot ones leave the list first. Callbacks may change the list.</summary>

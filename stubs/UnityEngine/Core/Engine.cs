@@ -208,7 +208,8 @@ namespace UnityEngine
 			if (!owner.gameObject.activeInHierarchy) { Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.name}' is inactive!"); co.done = true; return co; }
 			coroutines.Add(co);
 			Step(co);
-			return co;
+			// As in the engine, a routine that ends before its first yield gives no Coroutine.
+			return co.done ? null : co;
 		}
 		internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
 		{

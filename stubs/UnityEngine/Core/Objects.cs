@@ -230,7 +230,7 @@ namespace UnityEngine
 			var routine = Messages.Invoke(this, methodName, value) as IEnumerator;
 			if (routine == null) return null;
 			var co = StartCoroutine(routine);
-			co.methodName = methodName;
+			if (co != null) co.methodName = methodName;
 			return co;
 		}
 		public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.routine == routine);
