@@ -55,15 +55,17 @@ namespace Host
 				.Set("forwardPlayerDistance", 3f)
 				.Set("constraitBound", new Bounds(new Vector3(0f, 15f, 27f), new Vector3(20f, 0f, 20f)));
 
+			var pickups = Engine.BuildAsset(GameWorld.BuildPickups);
 			var generator = Node<GameWorldGenerator>("WorldGenerator", map);
-			generator.Set("mapObjectTransform", map).Set("allGameWorldZones", new[] { Engine.BuildAsset(Zone) });
+			generator.Set("mapObjectTransform", map).Set("allGameWorldZones", GameWorld.Link(Engine.BuildAsset(() => Zone("ChurchZone", pickups, GameWorld.Church)),
+				Engine.BuildAsset(() => Zone("TowerZone", pickups, GameWorld.Tower)), Engine.BuildAsset(() => Zone("CarPoliceZone", pickups, GameWorld.CarPolice))));
 
 			logic.Set("gameWorldGenerator", generator)
 				.Set("mapObjectTransform", map)
 				.Set("playerPrefab", Resources.Load<GameObject>(PlayerPrefabPath))
 				.Set("lights", new List<Light> { light })
-				.Set("allEntityByTimeSpawns", new EntityByTimeDesc[0])
-				.Set("permanentPerks", new GameEntity[0])
+				.Set("allEntityByTimeSpawns", GameWorld.DropTable(pickups))
+				.Set("permanentPerks", GameWorld.PermanentPerks(pickups))
 				.Set("maxSpawnedCharacters", 20)
 				.Set("maxDistanceToPlayerForRemoveFromMap", 40);
 
@@ -75,15 +77,17 @@ namespace Host
 			GameInterface.Build(light);
 		}
 
-		/// <summary>A zone of the world, 100 units long on z, with the player's spawn point in its middle.</summary>
-		static GameWorldZone Zone()
+		/// <summary>A zone of the world, 100 units long on z, with the player's spawn point in its middle, a map spawner near its start and one ahead of the spawn point (their pickups last 30 s, so the next zone loads 10 before the end), and a barrier.</summary>
+		static GameWorldZone Zone(string name, GameWorld.Pickups pickups, System.Func<Transform, BarrierController> barrier)
 		{
-			var zone = Node<GameWorldZone>("Zone");
+			var zone = Node<GameWorldZone>(name);
 			zone.Set("playerSpawn", Node<GameEntity>("PlayerSpawn", zone.transform))
-				.Set("distanceWhenNeedLoadNewGameZone", 30f)
+				.Set("distanceWhenNeedLoadNewGameZone", 10f)
 				.Set("startGameZoneTransform", Node("Start", zone.transform, 0f, 0f, -50f).transform)
-				.Set("endGameZoneTransfrom", Node("End", zone.transform, 0f, 0f, 50f).transform)
-				.Set("addAvailable", new[] { zone });
+				.Set("endGameZoneTransfrom", Node("End", zone.transform, 0f, 0f, 50f).transform);
+			GameWorld.MapSpawner(zone.transform, pickups, 0f, -40f);
+			GameWorld.MapSpawner(zone.transform, pickups, 0f, 15f);
+			barrier(zone.transform);
 			return zone;
 		}
 
