@@ -18,7 +18,7 @@ namespace Host
 
 			ui.Set("lights", new List<Light> { light })
 				.Set("moneyUICounter", Label("Coins", t, "0").gameObject.AddComponent<UICounter>())
-				.Set("confettiParticleSystem", GameScene.Effect("Confetti", t))
+				.Set("confettiParticleSystem", Node<ParticleSystem>("Confetti", t))
 				.Set("popupMessagePrefab", Template("PopupMessage", t))
 				.Set("webSoundStateIconUISprite", Sprite("WebSoundIcon", t, "icon_sound_2"));
 			Blood(ui, t);
@@ -154,12 +154,15 @@ namespace Host
 			door.runtimeAnimatorController.AddEvent("Open", 0.5f, "OnLotteryDoorParticleSystem");
 			door.runtimeAnimatorController.AddEvent("Open", 1.5f, "OnLotteryDoorOpenFinish");
 			var scroll = Node<UIPanel>("LotterySkinScrollView", l).gameObject.AddComponent<UIScrollView>();
+			// Play takes the won skin (the back handler confirms it), then starts a round.
+			var play = Button("LotteryPlayButton", l, ui, "OnLotteryBackBtnClicked");
+			play.onClick.Add(new EventDelegate(ui, "OnPlayButtonClicked"));
 			ui.Set("lotteryGroupGameObject", lottery)
 				.Set("lotteryGroupNewUILabel", Label("NewSkin", l))
 				.Set("lotteryGroupTryAgainUILabel", Label("TryAgain", l))
 				.Set("lotteryGroupBackUIButton", Button("LotteryBackButton", l, ui, "OnLotteryBackBtnClicked"))
 				.Set("lotteryGroupBuyUIButton", Button("LotteryBuyButton", l, ui, "OnLotteryBuyBtnClicked"))
-				.Set("lotteryGroupPlayUIButton", Button("LotteryPlayButton", l, ui, "OnPlayButtonClicked"))
+				.Set("lotteryGroupPlayUIButton", play)
 				.Set("lotteryGroupDoorBuyCollider", doorCollider)
 				.Set("lotteryGroupSkinNameUILabel", Label("LotterySkinName", l))
 				.Set("lotteryGroupDoorAnimator", door)
