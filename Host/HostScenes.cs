@@ -12,6 +12,7 @@ namespace Host
 			GameScene.Register();
 			SceneManager.RegisterScene("Start", () => new GameObject("StartManager").AddComponent<StartManager>());
 			SceneManager.RegisterScene("Game", GameScene.Build);
+			SceneManager.RegisterScene(UIController.ShopSkinsSceneName, ShopScene.Build);
 			HostPrefabs.RegisterAlertViews();
 		}
 	}
