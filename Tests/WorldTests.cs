@@ -164,6 +164,7 @@ public class WorldTests : HostTestBase
 	public void WalkingOnLoadsTheNextZoneThenDropsTheOneBehindAndABarrierIsHeardOnlyNearby()
 	{
 		Play();
+		Player.Set("isGodMode", true);	// a two-minute walk that the zombies on the way don't end
 		var first = Object.FindObjectOfType<GameWorldZone>();
 		var sound = first.GetComponentInChildren<BarrierController>().GetComponent<AudioSource>();
 		Run("move 0 1", "seconds 6");
