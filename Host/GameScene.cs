@@ -66,6 +66,7 @@ namespace Host
 				.Set("permanentPerks", new GameEntity[0])
 				.Set("maxSpawnedCharacters", 20)
 				.Set("maxDistanceToPlayerForRemoveFromMap", 40);
+			GameEnemies.Build(camera, map);
 
 			var fx = Node<GameFXManager>("FXManager");
 			fx.Set("enemyDamageParticleSystem", Effect("EnemyDamageFX", fx.transform))

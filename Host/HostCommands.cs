@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -11,6 +12,7 @@ namespace Host
 	public class HostCommands
 	{
 		readonly TextWriter output;
+		readonly Dictionary<UIJoystick, Vector2> held = new Dictionary<UIJoystick, Vector2>();
 		public HostCommands(TextWriter output) { this.output = output; }
 
 		/// <summary>Runs one command line; false when the host should stop.</summary>
@@ -20,8 +22,8 @@ namespace Host
 			if (words.Length == 0) return true;
 			switch (words[0])
 			{
-				case "frames": Engine.Frames(int.Parse(words[1])); break;
-				case "seconds": Engine.Seconds(Number(words[1])); break;
+				case "frames": Frames(int.Parse(words[1])); break;
+				case "seconds": Frames(Mathf.CeilToInt(Number(words[1]) / Engine.FrameTime - 0.001f)); break;
 				case "click": Click(words[1]); break;
 				case "move": Stick("MoveJoystick", new Vector2(Number(words[1]), Number(words[2]))); break;
 				case "aim": Stick("AimJoystick", new Vector2(Number(words[1]), Number(words[2]))); break;
@@ -33,6 +35,17 @@ namespace Host
 				default: output.WriteLine($"unknown command: {words[0]}"); break;
 			}
 			return true;
+		}
+
+		/// <summary>Runs frames; the finger stays on a held stick, so one that let go (its group hidden and shown again) is taken again.</summary>
+		void Frames(int count)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				foreach (var stick in held)
+					if (stick.Key != null && stick.Key.isActiveAndEnabled && stick.Key.State == UIJoystickState.undefined) Hold(stick.Key.gameObject, stick.Value);
+				Engine.Frame();
+			}
 		}
 
 		static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
@@ -54,10 +67,21 @@ namespace Host
 		{
 			var stick = Find(name);
 			if (stick == null) { output.WriteLine($"no joystick: {name}"); return; }
+			Hold(stick, direction);
+			var joystick = stick.GetComponent<UIJoystick>();
+			if (joystick != null) held[joystick] = direction;
+		}
+
+		static void Hold(GameObject stick, Vector2 direction)
+		{
 			stick.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			stick.SendMessage("OnDrag", direction.normalized * 1000f, SendMessageOptions.DontRequireReceiver);
 		}
 
-		void Release(string name) => Find(name)?.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		void Release(string name)
+		{
+			Find(name)?.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			foreach (var stick in held.Keys.Where(s => s == null || s.name == name).ToList()) held.Remove(stick);
+		}
 	}
 }
