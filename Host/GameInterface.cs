@@ -136,6 +136,8 @@ namespace Host
 			var cell = Node<TopPlayerDataCellUIController>("TopCell");
 			foreach (var field in new[] { "rank", "userName", "score" })
 				cell.Set(field + "UILabel", Label(field, cell.transform));
+			cell.Set("localPlayerHighlightGameObject", Label("You", cell.transform, "you").gameObject)
+				.Set("topPlayerIconGameObject", Sprite("TopIcon", cell.transform, "crown").gameObject);
 			return cell.gameObject;
 		}
 

@@ -183,7 +183,7 @@ public class ScreensTests : HostTestBase
 	}
 
 	[Fact]
-	public void TopNeedsTheInternetThenSignsInAndOpensTheLeaderboard()
+	public void TopNeedsTheInternetThenSignsInAndFillsTheRankedCells()
 	{
 		StartGameInLobby();
 		Run("click TopButton");
@@ -196,27 +196,44 @@ public class ScreensTests : HostTestBase
 		server.Start();
 		Task.Run(() =>
 		{
-			using (TcpClient client = server.AcceptTcpClient())
-			{
-				NetworkStream stream = client.GetStream();
-				StreamReader reader = new StreamReader(stream);
-				while (!string.IsNullOrEmpty(reader.ReadLine())) { }
-				byte[] response = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 2\r\nConnection: close\r\n\r\nok");
-				stream.Write(response, 0, response.Length);
-			}
+			while (true)
+				using (TcpClient client = server.AcceptTcpClient())
+				{
+					NetworkStream stream = client.GetStream();
+					StreamReader reader = new StreamReader(stream);
+					while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+					byte[] response = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 2\r\nConnection: close\r\n\r\nok");
+					stream.Write(response, 0, response.Length);
+				}
 		});
 		Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port);
-		Run("click TopButton");
-		WaitForRequest(() => Social.localUser.authenticated);
-		server.Stop();
-		Run("frames 2");
-		Assert.Equal(EGameState.top, State);
-		Assert.Null(Find("UIMessageAlertView(Clone)"));
+		try
+		{
+			Run("click TopButton");
+			WaitForRequest(() => Social.localUser.authenticated);
+			Run("frames 2");
+			Assert.Equal(EGameState.top, State);
+			Assert.Null(Find("UIMessageAlertView(Clone)"));
+			Assert.Contains("Top/TopTitle: Ranking", Screen());
+			Assert.DoesNotContain("TopCell", Screen());
 
-		// The platform's leaderboard shows over the lobby; settings from there go back to the lobby.
-		Run("click SettingsButton", "frames 2", "click SettingsBackButton", "frames 2");
-		Assert.Equal(EGameState.prepare, State);
-		Assert.True(Find("Lobby").activeInHierarchy);
+			// Signed in, a round's score is reported at its end and the board ranks it.
+			Run("click TopBackButton", "frames 2", "click PlayButton", "frames 3");
+			Player.AddScore(40);
+			Player.TakeDamage(1000);
+			Run("seconds 6.1", "click ResultsTopButton");
+			WaitForRequest(() => State == EGameState.top);
+			Run("frames 2");
+		}
+		finally { server.Stop(); }
+		string screen = Screen();
+		Assert.Contains("TopCell(Clone)/rank: 1", screen);
+		Assert.Contains("TopCell(Clone)/userName: Player", screen);
+		Assert.Contains("TopCell(Clone)/score: 40", screen);
+		Assert.Contains("TopCell(Clone)/You: you", screen);
+
+		Run("click TopBackButton", "frames 2");
+		Assert.Equal(EGameState.endGame, State);
 	}
 
 	[Fact]

@@ -1560,7 +1560,7 @@ public class GameUIManager : UIController
 
     private void OnTOPOpen()
     {
-        Social.ShowLeaderboardUI();
+        SwitchToTOPState();
     }
 
     private void OnPlayerCharacterDataChanged(object eventDesc)
