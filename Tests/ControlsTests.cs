@@ -145,17 +145,18 @@ public class ControlsTests : GameTestBase
 		sector.onAnimationFinished = () => finished++;
 		Time.timeScale = 0f;
 
-		sector.SetValue(0.5f, 0.5f, 0f, 90f);
+		// 30.6 frames' worth: the 31st step passes the target, and both fill and turn end on it.
+		sector.SetValue(0.75f, 0.51f, 0f, 45f);
 		Engine.Frames(15);
 		Assert.True(sector.IsAnimated);
-		Assert.InRange(sector.mSprite.fillAmount, 0.2f, 0.3f);
+		Assert.InRange(sector.mSprite.fillAmount, 0.3f, 0.45f);
 		Engine.Frames(20);
 
-		Assert.Equal((0.5f, 1), (sector.mSprite.fillAmount, finished));
+		Assert.Equal((0.75f, 1), (sector.mSprite.fillAmount, finished));
 		Assert.False(sector.IsAnimated);
-		Assert.Equal(90f, sector.mSprite.transform.localEulerAngles.z, 3);
-		Assert.Equal(270f, sector.separator.localEulerAngles.z, 3);
-		Assert.InRange(sector.transform.localEulerAngles.z, 87f, 93f);
+		Assert.Equal(135f, sector.mSprite.transform.localEulerAngles.z, 3);
+		Assert.Equal(225f, sector.separator.localEulerAngles.z, 3);
+		Assert.Equal(45f, sector.transform.localEulerAngles.z, 3);
 	}
 
 	[Fact]

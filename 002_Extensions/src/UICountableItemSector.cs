@@ -104,10 +104,10 @@ public class UICountableItemSector : IgnoreTimeScale
             currentRotation += rotatePerSec * realTimeDeltaTime;
             
             // Only the value decides completion, and a zero rate finishes on the first step.
-            // Rotation keeps its last stepped value.
             if ((valuePerSec < 0.0f && currentValue < targetValue) || (valuePerSec >= 0.0f && currentValue >= targetValue)) 
             {
                 currentValue = targetValue;
+                currentRotation = targetRotation;
                 completed = true;
             }
             
