@@ -68,6 +68,7 @@ namespace Host
 				.Set("permanentPerks", GameWorld.PermanentPerks(pickups))
 				.Set("maxSpawnedCharacters", 20)
 				.Set("maxDistanceToPlayerForRemoveFromMap", 40);
+			GameEnemies.Build(camera, map);
 
 			var fx = Node<GameFXManager>("FXManager");
 			fx.Set("enemyDamageParticleSystem", Effect("EnemyDamageFX", fx.transform))
