@@ -43,7 +43,8 @@ namespace Host
 			return pickups;
 		}
 
-		public static MoneyPickableObjectController Money() => Pickup<MoneyPickableObjectController>("MoneyPickup", "Game_PickupableObject_popupMessage_Coins", Color.yellow);
+		/// <summary>Money: no popup of its own, the coins counter shows what it adds.</summary>
+		public static MoneyPickableObjectController Money() => Pickup<MoneyPickableObjectController>("MoneyPickup", "", Color.yellow);
 
 		public static WeaponPickupableObjectController Weapon(EWeaponType type) => Pickup<WeaponPickupableObjectController>(type + "Pickup", "Game_PickupableObject_popupMessage_" + type, Color.white).Set("weaponType", type);
 

@@ -145,7 +145,7 @@ public class EnemyTests : HostTestBase
 		Vector3 seen = Vector3.zero;
 		for (int i = 0; i < 900 && golden; i++, Engine.Frame()) seen = Camera.main.WorldToViewportPoint(golden.transform.position);
 		Assert.True(golden == null);
-		Assert.True(seen.y > 1f);
+		Assert.True(seen.y > 0.99f);	// seen a step before the frame it went out of sight
 
 		// The big one falls apart into two zombies.
 		EnemyCharacterController big = Spawn("Big", Vector3.left * 6f);

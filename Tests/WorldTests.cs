@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Host;
@@ -13,32 +14,20 @@ public class WorldTests : HostTestBase
 		Run("click PlayButton", "frames 3");
 	}
 
-	/// <summary>Zombies that stand still with 10 health and score 10, brought by a spawner as the spawn zones bring them.</summary>
+	/// <summary>The Game scene's zombies (20 health), brought by a spawner as the spawn zones bring them, held where they come.</summary>
 	EnemyCharacterController[] Zombies(Vector3 at, int count)
 	{
-		var prototype = Engine.BuildAsset(() =>
-		{
-			var go = new GameObject("Zombie");
-			var zombie = go.AddComponent<EnemyCharacterController>();
-			go.AddComponent<BaseEnemyAI>();
-			go.AddComponent<BoxCollider>();
-			var mesh = new GameObject("Mesh").transform;
-			mesh.parent = go.transform;
-			var data = new ZombieCharacterData { spawnDesc = new SpawnDesc() }.Set("_score", 10);
-			data.Health = 10;
-			var agent = go.AddComponent<NavMeshAgent>();
-			agent.speed = 0f;
-			return zombie.Set("navMeshAgent", agent).Set("meshGroupTransform", mesh)
-				.Set("skins", new System.Collections.Generic.List<Transform> { mesh }).Set("enemyAudioSource", go.AddComponent<AudioSource>()).Set("zombieData", data);
-		});
 		var spawner = new GameObject("TestSpawner").AddComponent<SpawnerController>();
-		spawner.prototypeCtrl = prototype;
+		spawner.prototypeCtrl = Object.FindObjectsOfType<SpawnZoneController>().SelectMany(z => (List<SpawnZoneDescription>)typeof(SpawnZoneController)
+			.GetField("spawnZoneDescriptions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(z)).First(d => d.prototypeCtrl.Name == "Zombie").prototypeCtrl;
 		spawner.spawnDesc = new SpawnDesc { intervalTime = 1f, minCountPerSpawn = count, maxCountPerSpawn = count, maxSpawnCount = count };
 		spawner.Setup(new GameEntityStack(), null, Player.transform.parent, Vector3.zero);
 		spawner.transform.position = at;
 		var before = Object.FindObjectsOfType<EnemyCharacterController>();
 		Run("frames 2");
-		return Object.FindObjectsOfType<EnemyCharacterController>().Except(before).ToArray();
+		var zombies = Object.FindObjectsOfType<EnemyCharacterController>().Except(before).ToArray();
+		foreach (var zombie in zombies) zombie.GetComponent<NavMeshAgent>().enabled = false;
+		return zombies;
 	}
 
 	static T Put<T>(T pickup, Vector3 at) where T : Component
@@ -53,23 +42,24 @@ public class WorldTests : HostTestBase
 	public void KillsDropByTheTimeWindowsChancesAndAPermanentPerkAfterTheKillCount()
 	{
 		Play();
-		var zombies = Zombies(Player.transform.position + new Vector3(0f, 0f, 6f), 25);
-		// The rolls are seeded with the score (10 a kill): at 0 and 10 they beat every chance of the first minute's
-		// window, at 20 the first roll (17) is under money's 50.
-		zombies[0].TakeDamage(10);
-		zombies[1].TakeDamage(10);
+		var zombies = Zombies(Player.transform.position + new Vector3(0f, 0f, 6f), 20);
+		// The rolls are seeded with the score, which a kill adds when its dead animation ends: at 0 they beat every chance
+		// of the first minute's window, at 20 the first roll (17) is under money's 50.
+		zombies[0].TakeDamage(20);
+		zombies[1].TakeDamage(20);
 		Run("frames 3");
 		Assert.Empty(Drops());
-		zombies[2].TakeDamage(10);
+		Run("seconds 1.1");
+		zombies[2].TakeDamage(20);
 		Run("frames 3");
 		Assert.IsType<MoneyPickableObjectController>(Assert.Single(Drops()));
 
 		// While the money lies there the table drops nothing more; from the 15th kill a permanent perk's chance, 5 and 3
-		// more a kill, is rolled: at the 21st (score 200, roll 21 under 23) one drops.
-		foreach (var zombie in zombies.Skip(3).Take(17)) zombie.TakeDamage(10);
+		// more a kill, is rolled against 17 again: it passes at the 20th.
+		foreach (var zombie in zombies.Skip(3).Take(16)) zombie.TakeDamage(20);
 		Run("frames 3");
 		Assert.Single(Drops());
-		zombies[20].TakeDamage(10);
+		zombies[19].TakeDamage(20);
 		Run("frames 3");
 		Assert.Single(Drops().OfType<PermanentPerkPickupableObjectController>());
 		Assert.Equal(2, Drops().Length);
@@ -88,7 +78,7 @@ public class WorldTests : HostTestBase
 
 		Run("move 0 1", "seconds 0.5");
 		Assert.Equal(20, PlayerData.Instance.Coins);
-		Assert.Contains("PopupMessage(Clone)/Label: +20 coins", Screen());
+		Assert.Contains("BonusMoney(Clone)/Label: +20", Screen());
 		Run("seconds 1.5", "release move");
 		Assert.Equal(EWeaponType.Rifle, Player.PlayerCharacterData.CurrWeaponController.EWeaponType);
 		Assert.Equal(100, Player.PlayerCharacterData.Health);
@@ -137,6 +127,7 @@ public class WorldTests : HostTestBase
 		Vector3 spot = Player.transform.position;
 		var atSpot = Zombies(spot + new Vector3(3f, 0f, 0f), 1)[0];
 		var ahead = Zombies(spot + new Vector3(0f, 0f, 11f), 1)[0];
+		// The air strike falls 3 s after the pickup, on the spot where it was picked up.
 		Put(GameWorld.Perk(EPerkType.AirStrike), spot);
 		Run("frames 2", "move 0 1", "seconds 1", "release move");
 		var pointer = Find("AirStrikeTimerPointer(Clone)");
@@ -148,6 +139,7 @@ public class WorldTests : HostTestBase
 		Assert.True(atSpot.IsKilled);
 		Assert.False(ahead.IsKilled);
 
+		// The shahid belt gives full defence for 5 s, then blasts 5 around where the player is by then.
 		Put(GameWorld.Perk(EPerkType.ShahidBelt), Player.transform.position);
 		Run("frames 2");
 		Player.TakeDamage(50);
