@@ -105,20 +105,8 @@ public class EngineTests : GameTestBase
 	[Fact]
 	public void CheckInternetReportsWhetherTheProxyAnswers()
 	{
-		TcpListener server = new TcpListener(IPAddress.Loopback, 0);
-		server.Start();
+		TcpListener server = StartLocalServer();
 		int port = ((IPEndPoint)server.LocalEndpoint).Port;
-		Task.Run(() =>
-		{
-			using (TcpClient client = server.AcceptTcpClient())
-			{
-				NetworkStream stream = client.GetStream();
-				StreamReader reader = new StreamReader(stream);
-				while (!string.IsNullOrEmpty(reader.ReadLine())) { }
-				byte[] response = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 2\r\nConnection: close\r\n\r\nok");
-				stream.Write(response, 0, response.Length);
-			}
-		});
 
 		Assert.True(CheckInternetThroughProxy(port));
 		server.Stop();

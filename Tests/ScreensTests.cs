@@ -192,20 +192,7 @@ public class ScreensTests : HostTestBase
 		Assert.False(Social.localUser.authenticated);
 		Run("click OtherButton", "frames 2");
 
-		TcpListener server = new TcpListener(IPAddress.Loopback, 0);
-		server.Start();
-		Task.Run(() =>
-		{
-			while (true)
-				using (TcpClient client = server.AcceptTcpClient())
-				{
-					NetworkStream stream = client.GetStream();
-					StreamReader reader = new StreamReader(stream);
-					while (!string.IsNullOrEmpty(reader.ReadLine())) { }
-					byte[] response = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 2\r\nConnection: close\r\n\r\nok");
-					stream.Write(response, 0, response.Length);
-				}
-		});
+		TcpListener server = StartLocalServer();
 		Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port);
 		try
 		{

@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -19,6 +23,31 @@ public abstract class GameTestBase : IDisposable
 		Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:9");
 		Engine.Reset();
 		UnityEngine.Random.InitState(1);
+	}
+
+	/// <summary>A small HTTP server on 127.0.0.1 that answers each request with "ok": the internet, as the game sees it through HTTP_PROXY.</summary>
+	protected static TcpListener StartLocalServer()
+	{
+		var server = new TcpListener(IPAddress.Loopback, 0);
+		server.Start();
+		Task.Run(() =>
+		{
+			try
+			{
+				while (true)
+					using (TcpClient client = server.AcceptTcpClient())
+					{
+						NetworkStream stream = client.GetStream();
+						var reader = new StreamReader(stream);
+						while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+						byte[] response = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 2\r\nConnection: close\r\n\r\nok");
+						stream.Write(response, 0, response.Length);
+					}
+			}
+			catch (SocketException) { }
+			catch (ObjectDisposedException) { }
+		});
+		return server;
 	}
 
 	public virtual void Dispose()
