@@ -120,8 +120,10 @@ public class EnemyTests : HostTestBase
 		Vector3 offset = runner.transform.position - Player.transform.position;
 		Assert.Equal(4f, offset.z, 1);
 		Assert.InRange(offset.x, 5f, 8f);
+		Assert.Equal(3f, runner.CharacterData.speed.Value);
 		Run("seconds 2");
 		Assert.InRange((runner.transform.position - Player.transform.position).magnitude, 0f, 2.5f);
+		Assert.True(runner.CharacterData.speed.Value > 3f);
 
 		// A hunter runs its distance, stands for its stop time, then runs again.
 		EnemyCharacterController hunter = Spawn("Hunter", Vector3.back * 12f);

@@ -134,6 +134,7 @@ public class EnemyCharacterController : CharacterController
 		  this.StopCoroutine(this.removeSelfFromSceneCoroutine);
 	  
 	  currentZombieData = (ZombieCharacterData)zombieData.Clone();
+	  this.characterData = (CharacterData) this.currentZombieData;
 	  
 	  enemyAI.SetTarget(target);
 	  
