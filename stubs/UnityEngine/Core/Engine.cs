@@ -233,7 +233,7 @@ namespace UnityEngine
 				object current = top.Current;
 				if (current is IEnumerator nested) { co.stack.Push(nested); continue; }
 				co.wait = current;
-				co.resumeAt = current is WaitForSeconds w ? Time.time + w.seconds : current is WaitForSecondsRealtime r ? Time.realtimeSinceStartup + r.seconds : 0f;
+				co.resumeAt = current is WaitForSeconds w ? Time.time + w.seconds : 0f;
 				return;
 			}
 		}
@@ -243,7 +243,6 @@ namespace UnityEngine
 			{
 				case WaitForEndOfFrame _: return endOfFrame;
 				case WaitForSeconds _: return !endOfFrame && Time.time >= co.resumeAt - 1E-5f;
-				case WaitForSecondsRealtime _: return !endOfFrame && Time.realtimeSinceStartup >= co.resumeAt - 1E-5f;
 				case Coroutine other: return !endOfFrame && other.done;
 				case CustomYieldInstruction custom: return !endOfFrame && !custom.keepWaiting;
 				default: return !endOfFrame && co.stepFrame < Time.frameCount;
@@ -326,9 +325,7 @@ namespace UnityEngine
 		internal string methodName;
 	}
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-	public class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float time) { seconds = time; } }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }

@@ -14,9 +14,6 @@ namespace UnityEngine
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad => time;
-		public static float smoothDeltaTime => deltaTime;
-		public static float fixedDeltaTime { get; set; } = Engine.FrameTime;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
 		internal static void Advance()
@@ -38,39 +35,28 @@ namespace UnityEngine
 		public static float value => (float)rng.NextDouble();
 		public static float Range(float min, float max) => min + (max - min) * value;
 		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-		public static Vector2 insideUnitCircle { get { float a = Range(0f, Mathf.PI * 2f), r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); } }
 		public static Vector3 onUnitSphere { get { var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); return v.sqrMagnitude < 1E-6f ? Vector3.up : v.normalized; } }
-		public static Vector3 insideUnitSphere => onUnitSphere * Mathf.Pow(value, 1f / 3f);
 		public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
 	}
 
 	/// <summary>Writes to standard error, so that standard output stays the host's screen.</summary>
 	public static class Debug
 	{
-		public static bool isDebugBuild => true;
 		static void Write(string prefix, object message) => Console.Error.WriteLine(prefix + message);
 		public static void Log(object message) => Write("", message);
 		public static void Log(object message, Object context) => Write("", message);
-		public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
 		public static void LogWarning(object message) => Write("WARNING ", message);
 		public static void LogWarning(object message, Object context) => Write("WARNING ", message);
-		public static void LogWarningFormat(string format, params object[] args) => Write("WARNING ", string.Format(format, args));
 		public static void LogError(object message) => Write("ERROR ", message);
 		public static void LogError(object message, Object context) => Write("ERROR ", message);
-		public static void LogErrorFormat(string format, params object[] args) => Write("ERROR ", string.Format(format, args));
 		public static void LogException(Exception exception) => Write("ERROR ", exception);
 		public static void LogException(Exception exception, Object context) => Write("ERROR ", exception);
 		public static void Assert(bool condition) { if (!condition) Write("ERROR ", "Assertion failed"); }
 		public static void Assert(bool condition, object message) { if (!condition) Write("ERROR ", "Assertion failed: " + message); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-		public static void Break() { }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Icelandic = 19, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
 
 	public static class Application
@@ -78,33 +64,21 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool isPlaying => true;
 		public static bool isEditor => false;
-		public static bool isMobilePlatform => true;
-		public static bool runInBackground { get; set; }
-		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string version => "1.0";
-		public static string productName => "Game";
 		public static string identifier => "com.game.app";
-		public static string bundleIdentifier => identifier;
 		/// <summary>The folder of saved data: GAME_DATA_DIR when set.</summary>
 		public static string persistentDataPath => Environment.GetEnvironmentVariable("GAME_DATA_DIR") is string dir && dir != "" ? dir : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "zombie-shooter");
 		public static string dataPath => AppContext.BaseDirectory;
-		public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-		public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), "zombie-shooter-cache");
 		public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
 		public static void Quit() => Debug.Log("Application.Quit");
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 	public static class Screen
 	{
 		public static int width { get; set; } = 1280;
 		public static int height { get; set; } = 720;
 		public static float dpi { get; set; } = 320f;
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 	}
 
 	/// <summary>Saved preferences, kept in one file under Application.persistentDataPath (reloaded when that changes).</summary>
@@ -145,7 +119,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static bool HasKey(string key) => Values.ContainsKey(key);
 		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 	}
 
 	public class TextAsset : Object
@@ -157,8 +130,6 @@ namespace UnityEngine
 		public byte[] bytes => data;
 		public override string ToString() => text;
 	}
-
-	public class ResourceRequest : YieldInstruction { public Object asset { get; internal set; } public bool isDone => true; }
 
 	/// <summary>Assets by path: prefabs and other assets that the host registers, and the text files of the Resources folder.</summary>
 	public static class Resources
@@ -191,8 +162,6 @@ namespace UnityEngine
 			if (asset == null || type.IsInstanceOfType(asset)) return asset;
 			return asset is GameObject go ? go.GetComponent(type) : null;
 		}
-		public static ResourceRequest LoadAsync(string path) => new ResourceRequest { asset = Load(path) };
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest { asset = Load<T>(path) };
 		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
 		public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
 		public static Object[] LoadAll(string path, Type type)
@@ -206,8 +175,6 @@ namespace UnityEngine
 						paths.Add(Path.GetRelativePath(Folder, file).Replace('\\', '/').Substring(0, Path.GetRelativePath(Folder, file).Length - Path.GetExtension(file).Length));
 			return paths.OrderBy(p => p).Select(p => Load(p, type)).Where(a => a != null).ToArray();
 		}
-		public static void UnloadUnusedAssets() { }
-		public static void UnloadAsset(Object asset) { }
 	}
 
 	public class UnityException : Exception
@@ -219,13 +186,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } public RequireComponent(Type a, Type b) { } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
