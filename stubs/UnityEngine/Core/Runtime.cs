@@ -35,8 +35,6 @@ namespace UnityEngine
 		public static float value => (float)rng.NextDouble();
 		public static float Range(float min, float max) => min + (max - min) * value;
 		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-		public static Vector3 onUnitSphere { get { var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); return v.sqrMagnitude < 1E-6f ? Vector3.up : v.normalized; } }
-		public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
 	}
 
 	/// <summary>Writes to standard error, so that standard output stays the host's screen.</summary>
@@ -53,8 +51,6 @@ namespace UnityEngine
 		public static void LogException(Exception exception, Object context) => Write("ERROR ", exception);
 		public static void Assert(bool condition) { if (!condition) Write("ERROR ", "Assertion failed"); }
 		public static void Assert(bool condition, object message) { if (!condition) Write("ERROR ", "Assertion failed: " + message); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
 	}
 
 	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Icelandic = 19, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
@@ -66,12 +62,10 @@ namespace UnityEngine
 		public static bool isEditor => false;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static string version => "1.0";
-		public static string identifier => "com.game.app";
 		/// <summary>The folder of saved data: GAME_DATA_DIR when set.</summary>
 		public static string persistentDataPath => Environment.GetEnvironmentVariable("GAME_DATA_DIR") is string dir && dir != "" ? dir : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "zombie-shooter");
 		public static string dataPath => AppContext.BaseDirectory;
 		public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
-		public static void Quit() => Debug.Log("Application.Quit");
 	}
 
 	public static class Screen
@@ -203,7 +197,6 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public bool isLoaded => name != null;
 		public int buildIndex { get; internal set; }
 	}
 
