@@ -91,5 +91,4 @@ namespace UnityEngine
 			if (dir.sqrMagnitude > 1E-10f) rotation = Quaternion.LookRotation(dir, worldUp);
 		}
 	}
-
 }
