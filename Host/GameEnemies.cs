@@ -59,7 +59,7 @@ namespace Host
 			var data = new ZombieCharacterData { speed = Number(speed), attack = Number(attack), spawnDesc = new SpawnDesc() };
 			data.Health = health;
 			data.MaxHealth = health;
-			data.Set("_score", score);
+			data.Set("_score", score).Set("firstAttackDelay", 0.1f);
 			return zombie.Set("_name", name)
 				.Set("enemyAI", ai)
 				.Set("navMeshAgent", agent)

@@ -8,7 +8,7 @@ public class ControlsTests : GameTestBase
 {
 	// A 400 x 200 clip with the ring's centre on its bottom edge: radius 100 and 100-wide cells give
 	// 60-degree sectors, the visible arc runs from -90 to 90 (widened to -120..120); a 30-degree margin at each end.
-	static (UIRoundedTableController, UIDragRoundedTableContents, List<int>) RoundedTable()
+	static (UIRoundedTableController, UIDragRoundedTableContents, List<int>) RoundedTable(float cellWidth = 100f, float margin = 30f)
 	{
 		var camera = Designer.Node<Camera>("UICamera");
 		camera.orthographic = true;
@@ -18,9 +18,9 @@ public class ControlsTests : GameTestBase
 		panel.clipping = UIDrawCall.Clipping.SoftClip;
 		panel.clipRange = new Vector4(0f, 0f, 400f, 200f);
 		var table = panel.gameObject.AddComponent<UIRoundedTableController>()
-			.Set("radius", 100f).Set("center", new Vector2(0f, -100f)).Set("originRotation", 30f).Set("endRotation", 30f);
+			.Set("radius", 100f).Set("center", new Vector2(0f, -100f)).Set("originRotation", margin).Set("endRotation", margin);
 		table.cellsCount = 10;
-		table.cellWidth = 100f;
+		table.cellWidth = cellWidth;
 		table.cellHeight = 50f;
 		var shown = new List<int>();
 		table.onCellAtIndexBecomeVisible = shown.Add;
@@ -67,6 +67,10 @@ public class ControlsTests : GameTestBase
 		Assert.Equal(4, table.VisibleCells.Count);
 		var cell = table.GetVisibleCellAtIndex(3).transform;
 		Assert.InRange(Vector3.Angle(cell.up, cell.localPosition + new Vector3(0f, 100f)), 0f, 0.1f);
+
+		// 50-degree sectors part way into a 230-degree arc: the cell at 85 degrees, partly shown at the edge, is laid out too.
+		(table, _, _) = RoundedTable(200f * Mathf.Sin(25f * Mathf.Deg2Rad), 0f);
+		Assert.Equal(new Dictionary<int, float> { [0] = -115f, [1] = -65f, [2] = -15f, [3] = 35f, [4] = 85f }, Angles(table));
 	}
 
 	[Fact]
@@ -110,6 +114,14 @@ public class ControlsTests : GameTestBase
 		Assert.Equal(new[] { 0f, 16f, 32f, 43f, 54f }, cards.Select(c => c.transform.localPosition.x));
 		Assert.Equal(new[] { 0f, -5f, -3f, -2f, -1f }, cards.Select(c => c.transform.localPosition.z));
 		Assert.Equal(new[] { 0.8f, 1f, 0.8f, 0.8f, 0.8f }, cards.Select(c => c.transform.localScale.x));
+
+		// Dealt again with fewer cards, then hidden at once.
+		cards = Enumerable.Range(0, 3).Select(i => Designer.Node<UISprite>("Card" + i).gameObject).ToList();
+		deck.Setup(cards);
+		Assert.Equal(new[] { 0f, 21f, 32f }, cards.Select(c => c.transform.localPosition.x));
+		Assert.Equal(new[] { -3f, -2f, -1f }, cards.Select(c => c.transform.localPosition.z));
+		deck.Hide(false);
+		Assert.False(deck.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -133,6 +145,13 @@ public class ControlsTests : GameTestBase
 		Assert.Equal(new Vector3(100f, 25f, 0f), table.transform.localPosition);
 		Assert.Equal(new Vector3(2f, 2f, 2f), table.transform.localScale);
 		Assert.Equal(5f, table.transform.localEulerAngles.z, 3);
+
+		// Animated after a delay: nothing moves until it has passed.
+		table.Refresh(0.25f, true, 0.5f, 0.25f);
+		Engine.Frames(25);
+		Assert.Equal(new Vector3(100f, 25f, 0f), table.transform.localPosition);
+		Engine.Frames(25);
+		Assert.Equal(new Vector3(50f, 0f, 0f), table.transform.localPosition);
 	}
 
 	[Fact]
@@ -157,6 +176,14 @@ public class ControlsTests : GameTestBase
 		Assert.Equal(135f, sector.mSprite.transform.localEulerAngles.z, 3);
 		Assert.Equal(225f, sector.separator.localEulerAngles.z, 3);
 		Assert.Equal(45f, sector.transform.localEulerAngles.z, 3);
+
+		// The same value with a new turn: the turn takes its time too.
+		sector.SetValue(0.75f, 0.5f, 0f, 90f);
+		Engine.Frames(15);
+		Assert.InRange(sector.transform.localEulerAngles.z, 55f, 80f);
+		Engine.Frames(20);
+		Assert.Equal(2, finished);
+		Assert.Equal(90f, sector.transform.localEulerAngles.z, 3);
 	}
 
 	[Fact]

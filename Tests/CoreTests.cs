@@ -76,6 +76,22 @@ public class CoreTests : GameTestBase
 		CustomBuildPipelineSettings.BuildVersion = "1.1";
 		Assert.Contains("<version>1.1</version>", CustomBuildPipelineSettings.XmlData);
 		CustomBuildPipelineSettings.BuildVersion = "1.0";
+
+		// Saved with asset bundles disabled, loaded again.
+		FieldInfo instance = typeof(CustomBuildPipelineSettings).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static);
+		CustomBuildPipelineSettings.IsDisableAssetsBundles = true;
+		Resources.Register(CustomBuildPipelineSettings.settingsFileName, new TextAsset(CustomBuildPipelineSettings.XmlData));
+		instance.SetValue(null, null);
+		Assert.True(CustomBuildPipelineSettings.IsDisableAssetsBundles);
+		instance.SetValue(null, null);
+	}
+
+	[Fact]
+	public void ResourcesUnderThePlatformFolderComeFirst()
+	{
+		var asset = new TextAsset("platform");
+		Resources.Register("Android/XML/playerSkins", asset);
+		Assert.Same(asset, ResourcesManager.Load("XML/playerSkins"));
 	}
 
 	[Fact]

@@ -97,11 +97,12 @@ public class EnemyTests : HostTestBase
 		data.Armor = 5;
 		data.defence = new Parameter().Set("baseValue", 0.5f).Set("_value", 0.5f);
 
-		// A bite of 10 after the delay: the armour's 5 go first, defence halves the rest, then the player slows down.
+		// A bite of 10 after the data's first-attack delay and the wind-up: the armour's 5 go first, defence halves the rest, then the player slows down.
+		Prototype("Zombie").ZombieData.Set("firstAttackDelay", 0.2f);
 		EnemyCharacterController zombie = Spawn("Zombie", Vector3.forward * 0.6f);
+		Run("frames 24");
+		Assert.Equal((100, 5), (data.Health, data.Armor));
 		Run("frames 3");
-		Assert.Equal(100, data.Health);
-		Run("frames 6");
 		Assert.Equal(0, data.Armor);
 		Assert.Equal(98, data.Health);
 		Assert.Equal(4f, data.speed.Value);
@@ -135,6 +136,16 @@ public class EnemyTests : HostTestBase
 		Assert.Equal(stop, hunter.transform.position);
 		Run("seconds 0.5");
 		Assert.True((hunter.transform.position - stop).magnitude > 0.5f);
+		// Its target gone while it stands, it stays when the pause ends.
+		var hunterAI = hunter.GetComponent<BaseEnemyAI>();
+		for (int i = 0; i < 120 && hunterAI.EnemyState != BaseEnemyAI.EEnemyState.stopped; i++) Engine.Frame();
+		hunterAI.SetTarget(null);
+		var log = new System.IO.StringWriter();
+		System.IO.TextWriter stderr = System.Console.Error;
+		System.Console.SetError(log);
+		try { Run("seconds 1.5"); } finally { System.Console.SetError(stderr); }
+		Assert.DoesNotContain("Exception", log.ToString());
+		hunter.TakeDamage(100);
 
 		// A golden one comes near and waits; when the player steps closer it runs off, and once out of sight it is gone.
 		EnemyCharacterController golden = Spawn("Golden", new Vector3(-3f, 0f, 8f));
@@ -148,6 +159,19 @@ public class EnemyTests : HostTestBase
 		for (int i = 0; i < 900 && golden; i++, Engine.Frame()) seen = Camera.main.WorldToViewportPoint(golden.transform.position);
 		Assert.True(golden == null);
 		Assert.True(seen.y > 0.99f);	// seen a step before the frame it went out of sight
+
+		// One with the default approach distance of 1 and no animator on its skin runs off too, at its boosted speed.
+		EnemyCharacterController prototype = Prototype("Golden");
+		prototype.GetComponent<GoldenAI>().Set("distanceToPlayer", 1f);
+		foreach (Animator animator in prototype.GetComponentsInChildren<Animator>(true)) Object.DestroyImmediate(animator);
+		golden = Spawn("Golden", new Vector3(-3f, 0f, 8f));
+		Run("seconds 3");
+		waiting = golden.transform.position;
+		Assert.InRange((waiting - Player.transform.position).magnitude, 0.5f, 1f);
+		Player.transform.position = Vector3.Lerp(Player.transform.position, waiting, 0.8f);
+		Run("seconds 0.5");
+		Assert.True((golden.transform.position - waiting).magnitude > 2f);
+		Assert.Equal(6f, golden.GetComponent<NavMeshAgent>().speed);
 
 		// The big one falls apart into two zombies.
 		EnemyCharacterController big = Spawn("Big", Vector3.left * 6f);

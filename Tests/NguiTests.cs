@@ -44,6 +44,28 @@ public class NguiTests : GameTestBase
 	}
 
 	[Fact]
+	public void AtlasTexturesHideWithoutAnImageAndShowAgainWithOne()
+	{
+		var rect = new Rect(0f, 0f, 0.5f, 0.5f);
+		var atlas = new Texture2DAtlas(new Material(new Shader()), new System.Collections.Generic.Dictionary<string, Rect> { ["coin"] = rect });
+		var texture = Make<UITexture>("texture");
+		texture.SetAtlasWithUVRectName(atlas, "");
+		Assert.False(texture.gameObject.activeSelf);
+		texture.SetAtlasWithUVRectName(atlas, "coin");
+		Assert.True(texture.gameObject.activeSelf);
+		Assert.Equal(rect, texture.uvRect);
+
+		var cell = Make<UICountableItemCell>("cell", Make<UIGridExt>("grid").transform);
+		cell.iconTexture = Make<UITexture>("icon", cell.transform);
+		cell.backgroundTexture = Make<UITexture>("background", cell.transform);
+		var rects = new System.Collections.Generic.List<Rect> { rect };
+		WidgetsInitializationExtensions.InitializeGridWithAtlasAndRectsSafely(cell.transform.parent.GetComponent<UIGridExt>(), null, rects, rect);
+		Assert.False(cell.iconTexture.gameObject.activeSelf || cell.backgroundTexture.gameObject.activeSelf);
+		WidgetsInitializationExtensions.InitializeGridWithAtlasAndRectsSafely(cell.transform.parent.GetComponent<UIGridExt>(), atlas, rects, rect);
+		Assert.True(cell.iconTexture.gameObject.activeSelf && cell.backgroundTexture.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void TableListsSortsAndRemovesItsCells()
 	{
 		var table = Make<UITableExt>("table");

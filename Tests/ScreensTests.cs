@@ -202,7 +202,7 @@ public class ScreensTests : HostTestBase
 			Assert.Equal(EGameState.top, State);
 			Assert.Null(Find("UIMessageAlertView(Clone)"));
 			Assert.Contains("Top/TopTitle: Ranking", Screen());
-			Assert.DoesNotContain("TopCell", Screen());
+			Assert.Contains("TopCell(Clone)/score: 0", Screen());	// signing in reported the top score
 
 			// Signed in, a round's score is reported at its end and the board ranks it.
 			Run("click TopBackButton", "frames 2", "click PlayButton", "frames 3");

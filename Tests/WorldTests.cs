@@ -82,6 +82,12 @@ public class WorldTests : HostTestBase
 		Run("seconds 1.5", "release move");
 		Assert.Equal(EWeaponType.Rifle, Player.PlayerCharacterData.CurrWeaponController.EWeaponType);
 		Assert.Equal(100, Player.PlayerCharacterData.Health);
+		// A pistol that another character takes leaves the player's animator alone.
+		var animator = Player.GetComponentInChildren<Animator>();
+		animator.SetBool("HasPistol", false);
+		var other = Object.Instantiate((GameObject)Resources.Load("Prefabs/Weapons/Pistol")).GetComponent<BaseWeaponController>();
+		EventsManager.FireImmediate(EGameEvent.OnPlayerWeaponChanged, new WeaponChangedEvent(null, other));
+		Assert.False(animator.GetBool("HasPistol"));
 
 		Run("seconds 7.5");
 		Assert.True(left);
@@ -179,10 +185,27 @@ public class WorldTests : HostTestBase
 	public void StandingInTheFireBorderLosesHealthEachStep()
 	{
 		Play();
-		Player.transform.position = FireBorderController.Instance.transform.position + new Vector3(0f, 0f, -5f);
+		// A loose crate and a zombie stand in it before the player: each step burns whoever stands there.
+		Vector3 inside = FireBorderController.Instance.transform.position + new Vector3(0f, 0f, -5f);
+		new GameObject("Crate", typeof(BoxCollider), typeof(Rigidbody)).transform.position = inside;
+		Zombies(inside + Vector3.right * 2f, 1)[0].gameObject.AddComponent<Rigidbody>();
+		Run("frames 1");
+		Player.transform.position = inside;
 		Run("frames 1");
 		int health = Player.PlayerCharacterData.Health;
 		Run("frames 10");
 		Assert.Equal(health - 10, Player.PlayerCharacterData.Health);
+	}
+
+	[Fact]
+	public void ASpawnerBringsASmallBatchOneAFrameOnceThenLeaves()
+	{
+		Play();
+		int spawned = 0;
+		EventsManager.AddSimpleDelegate(EGameEvent.OnGameEntitySpawn, e => { if (((SpawnEntityEvent)e).spawnerController.name == "TestSpawner") spawned++; });
+		Zombies(Player.transform.position + new Vector3(0f, 0f, 6f), 3);
+		Run("seconds 2");
+		Assert.Equal(3, spawned);
+		Assert.Null(Find("TestSpawner"));
 	}
 }

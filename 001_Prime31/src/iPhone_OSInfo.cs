@@ -128,7 +128,7 @@ public class OSInfo
             double timestamp = (System.DateTime.UtcNow - epochStart).TotalSeconds;
             uniqueID = Application.systemLanguage + "-" + DeviceVersion + '-' +
             String.Format("{0:X}", Convert.ToInt32(timestamp)) + '-' +
-            String.Format("{0:X}", Convert.ToInt32(Time.time * 1000000)) + '-' +
+            String.Format("{0:X}", Convert.ToInt64(Time.time * 1000000)) + '-' +
             String.Format("{0:X}", rand_generator.Next(1000000000));
             Debug.Log("Generated Unique ID: " + uniqueID);
 

@@ -93,7 +93,8 @@ public class AirStrikePerkBehaviour : PerkBehaviour
 
     protected override void RemovePerk()
     {
-        // Shrinks the marker to zero over 0.5 s; onFinished is cleared so no earlier handler runs.
+        // Shrinks the marker to zero over 0.5 s, then removes it; onFinished is cleared so no
+        // earlier handler runs.
         // This needs the marker from ShowTimer.
         var timerTween = TweenScale.Begin(timerGameObject, 0.5f);
         timerTween.delay = 0;
@@ -102,6 +103,7 @@ public class AirStrikePerkBehaviour : PerkBehaviour
         timerTween.method = UITweener.Method.EaseIn;
         timerTween.style = UITweener.Style.Once;
         timerTween.onFinished = null;
+        Destroy(timerGameObject, 0.5f);
 
         GameObject AirStrike = Instantiate(PlayerCharacterController.PerkAirStrikeParticleSystem.gameObject);
         Transform AirStrikeParticleSystemTransform = AirStrike.transform;

@@ -93,15 +93,14 @@ public class BaseEnemyAI : GameEntity
 
     protected override void DoAwake()
     {
-        // The direct cast throws if CharacterData is not a ZombieCharacterData.
-        ZombieCharacterData zombieCharacterData = (ZombieCharacterData)(ParentCtrl.CharacterData);
+        // The configured data: the live CharacterData is filled from it only by Setup, after Awake.
+        ZombieCharacterData zombieCharacterData = ParentCtrl.ZombieData;
         if (zombieCharacterData != null)
         {
             damagePeriod = zombieCharacterData.DamagePeriod;
             attackTime = zombieCharacterData.AttackTime;
             attackDistance = zombieCharacterData.AttackDistance;
             firstAttackDelay = zombieCharacterData.FirstAttackDelay;
-            firstAttackDelay = 0.1f;
         }
     }
     /// <summary>
@@ -152,10 +151,12 @@ public class BaseEnemyAI : GameEntity
             if (Time.time - lastAttackTime >= firstAttackDelay)
             {
                 EnemyState = EEnemyState.attackPrepape;
-                // Backdating by damagePeriod makes the wind-up look already elapsed: with
-                // damagePeriod 1 and attackTime 0.2, elapsed reads 1, so the strike comes on the
-                // next update.
-                lastAttackTime = Time.time - damagePeriod;
+                // The wind-up starts now: the strike comes attackTime later.
+                lastAttackTime = Time.time;
+                if (onStartAttack != null)
+                {
+                    onStartAttack();
+                }
             }
         }
         else if (EnemyState == EEnemyState.attackWaiting)

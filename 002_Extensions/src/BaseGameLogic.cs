@@ -265,6 +265,10 @@ public class BaseGameLogic : MonoBehaviour
             GameCenterManager.onGameCenterScoresLoaded += OnGameCenterScoresLoaded;
             GameCenterManager.LoadScores();
         }
+        else
+        {
+            GameCenterManager.onGameCenterAuthenticateCompleted += OnGameCenterAuthenticateCompleted;
+        }
     }
 
     void OnGameCenterAuthenticateCompleted()
@@ -297,6 +301,11 @@ public class BaseGameLogic : MonoBehaviour
 
     void OnDisable()
     {
+    }
+
+    void OnDestroy()
+    {
+        GameCenterManager.onGameCenterAuthenticateCompleted -= OnGameCenterAuthenticateCompleted;
     }
 
     void Update()

@@ -124,7 +124,7 @@ public abstract class BasePickupableObjectController : GameEntity
 	{
 		BasePickupController basePickupController = FindPickupController(other.gameObject);
 		
-		if (basePickupController != null)
+		if (basePickupController != null && !isPickuped)
 		{
 			Pickup(basePickupController);
 		}

@@ -35,7 +35,7 @@ public class BloodPartMovableGroupUIController : MonoBehaviour
             int protection = 5;
             do 
             {
-                spriteId = Random.Range(1, maxBloodPartsCount);
+                spriteId = Random.Range(1, maxBloodPartsCount + 1);
                 protection--;
             } while(usingSpritesgIds.Contains(spriteId) && protection > 0);
 

@@ -71,7 +71,7 @@ public class CarPoliceBarrierController : BarrierController
 
         if (gameEntity ? gameEntity is PlayerCharacterController : false)
         {
-            targetLocalSFXVolume = 1f * AudioManager.SfxVolume;
+            targetLocalSFXVolume = localAudioSourceDefaultVolume * AudioManager.SfxVolume;
             Invoke("PlayRandomLocalAudioClip", RandomLocalAudioClipDelay);
         }
     }

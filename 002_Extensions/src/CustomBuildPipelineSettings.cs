@@ -58,6 +58,7 @@ public class CustomBuildPipelineSettings
 		}
 
 		buildVersion = versionNode.InnerXml;
+		bool.TryParse(assetsBundlesNode.InnerXml, out isDisableAssetsBundles);
 	}
 
 	public static string BuildVersion {

@@ -243,7 +243,7 @@ public class EnemyCharacterController : CharacterController
       case BaseEnemyAI.EEnemyState.run:
         if ( ! (bool) (Object) this.animator || ! this.animator.isInitialized )
           break;
-        this.movementTarget = this.enemyAI.Target.GetPosition();
+        this.movementTarget = (bool) (Object) this.enemyAI.Target ? this.enemyAI.Target.GetPosition() : this.Transfrom.position;
         float magnitude = (this.movementTarget - this.Transfrom.position).magnitude;
         if ( this.enemyAI.EnemyState == BaseEnemyAI.EEnemyState.run && (double) magnitude > 0.100000001490116 )
         {
@@ -503,8 +503,8 @@ public class EnemyCharacterController : CharacterController
       }
       if ( (bool) (Object) this.animator || this.enemyAI is GoldenAI )
       {
-        float num = this.animator.GetFloat("animationSpeed");
-        this.navMeshAgent.speed = this.movementTarget != this.Transfrom.position ? this.zombieData.speed.Value * num : 0.0f;
+        float num = (bool) (Object) this.animator ? this.animator.GetFloat("animationSpeed") : 1f;
+        this.navMeshAgent.speed = this.movementTarget != this.Transfrom.position ? this.currentZombieData.speed.Value * num : 0.0f;
       }
       if ( (double) this.navMeshAgent.radius == (double) this.targetNavMeshAgentRadius )
         return;

@@ -15,11 +15,14 @@ public class FireBorderController : CharacterController
         }
     }
     /// <summary>
-    /// Runs every physics step while a collider stays inside, so damage is dealt per step, shown
-    /// one unit above the target.
+    /// Runs every physics step while a collider stays inside, so damage is dealt per step to that
+    /// collider's GameEntity, shown one unit above it. A collider without one takes nothing.
     /// </summary>
     private void OnTriggerStay(Collider other) 
     {
+        target = other.gameObject.GetComponent<GameEntity>();
+        if (target == null)
+            return;
         // The cast truncates: damage 2.7 deals 2.
         target.TakeDamage((int)damage);
         PlayerTakeDamageDesc desc = new PlayerTakeDamageDesc(target.Transfrom.position + Vector3.up, Vector3.forward, target);
@@ -29,7 +32,8 @@ public class FireBorderController : CharacterController
     GameEntity target;
     private void OnTriggerEnter(Collider other)
     {
-        // Only the first GameEntity to enter is kept; later entries leave it unchanged.
+        // Only the first GameEntity to enter is kept until a collider stays; OnTriggerStay takes
+        // the staying one's.
         if (target == null)
         {
             target = other.gameObject.GetComponent<GameEntity>();

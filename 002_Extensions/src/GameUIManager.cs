@@ -1883,6 +1883,7 @@ public class GameUIManager : UIController
     private void OnGameCenterAuthenticateCompleted()
     {
         GameCenterManager.onGameCenterAuthenticateCompleted -= OnGameCenterAuthenticateCompleted;
+        GameCenterManager.onGameCenterAuthenticateError -= OnGameCenterAuthenticateError;
 
         GameCenterManager.onGameCenterScoresLoaded += OnGameCenterScoresLoaded;
         GameCenterManager.onGameCenterScoresLoadError += OnGameCenterScoresLoadError;
@@ -1900,6 +1901,7 @@ public class GameUIManager : UIController
     public void OnTopGameCenterAuthenticateCompleted()
     {
         GameCenterManager.onGameCenterAuthenticateCompleted -= OnTopGameCenterAuthenticateCompleted;
+        GameCenterManager.onGameCenterAuthenticateError -= OnTopGameCenterAuthenticateError;
 
         if (BaseGameLogic.Instance.State == EGameState.prepare || BaseGameLogic.Instance.State == EGameState.endGame)
         {
@@ -1911,6 +1913,7 @@ public class GameUIManager : UIController
     private void OnGameCenterAuthenticateError()
     {
         GameCenterManager.onGameCenterAuthenticateError -= OnGameCenterAuthenticateError;
+        GameCenterManager.onGameCenterAuthenticateCompleted -= OnGameCenterAuthenticateCompleted;
 
         UILoadingIndicatorFactory.Hide();
 
@@ -1922,6 +1925,7 @@ public class GameUIManager : UIController
     private void OnTopGameCenterAuthenticateError()
     {
         GameCenterManager.onGameCenterAuthenticateError -= OnTopGameCenterAuthenticateError;
+        GameCenterManager.onGameCenterAuthenticateCompleted -= OnTopGameCenterAuthenticateCompleted;
 
         UILoadingIndicatorFactory.Hide();
 
@@ -1930,7 +1934,6 @@ public class GameUIManager : UIController
 
     private void OnGameCenterReportScoreCompleted()
     {
-        GameCenterManager.onGameCenterReportScoreCompleted -= OnGameCenterReportScoreCompleted;
         var pref = PlayerPrefsManager.GetInt("topScore", 0);
         var top = PlayerData.Instance.TopScore;
         if (pref != top)
@@ -1942,8 +1945,6 @@ public class GameUIManager : UIController
 
     private void OnGameCenterReportScoreError()
     {
-        GameCenterManager.onGameCenterReportScoreError -= OnGameCenterReportScoreError;
-
         UILoadingIndicatorFactory.Hide();
     }
 
@@ -2051,6 +2052,7 @@ public class GameUIManager : UIController
 
         lotteryGroupDoorAnimator.SetTrigger("IdleAction");
 
+        CancelInvoke("PlayRandomLotteryDoorIdleActionAnimation");
         Invoke("PlayRandomLotteryDoorIdleActionAnimation", UnityEngine.Random.Range(lotteryGroupDoorIdleActionMinDelay, lotteryGroupDoorIdleActionMaxDelay));
 
         if (PlayerPrefsManager.GetInt(PLAYERPREFS_FIRTS_FREEGIFTBTN_SHOW, 0) == 0)

@@ -43,9 +43,9 @@ public class GoldenAI : BaseEnemyAI
 
 		myRenderer = transform.GetComponentInChildren<Renderer>();
 
-		// Computed once: a distanceToPlayer of 3 gives 2, and later changes to distanceToPlayer
-		// are not reflected.
-		distanceWhenRunAway = distanceToPlayer - 1;
+		// Computed once: a distanceToPlayer of 3 gives 2, and of 1 gives 0.5, so it is never zero;
+		// later changes to distanceToPlayer are not reflected.
+		distanceWhenRunAway = Mathf.Max(distanceToPlayer - 1, distanceToPlayer / 2);
 
 		ZombieCharacterData zd = (ZombieCharacterData)ParentCtrl.CharacterData;
 		// Integer cast truncates, so a passed time of 2500 adds 2 health.

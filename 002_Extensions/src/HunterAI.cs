@@ -85,7 +85,7 @@ public class HunterAI : BaseEnemyAI
 					// stopTime.
 					lastStopPoint = ctrlPosition;
 					currStopTime = stopTime;
-					return Target.GetPosition();
+					return Target != null ? Target.GetPosition() : ctrlPosition;
 				}
 				else
 				{

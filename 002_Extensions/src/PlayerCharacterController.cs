@@ -182,7 +182,7 @@ public class PlayerCharacterController : CharacterController
 		} else if(weaponChangedEvent.NewWeapon == null && weaponChangedEvent.OldWeapon != null && weaponChangedEvent.OldWeapon.ParentController == this) {
 			PlayerCharacterData.CurrWeaponController = null;
 		}
-		CheckWeapon(weaponChangedEvent.NewWeapon);
+		CheckWeapon();
 	}
 
 	protected override void DoUpdate() {

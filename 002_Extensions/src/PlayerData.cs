@@ -352,7 +352,7 @@ public class PlayerData : MonoBehaviour {
 					skinsByRarity[skin.rarity] = new List<SkinPlayerData>();
 				}
 				skinsByRarity[skin.rarity].Add(skin);
-				if(idDefault == 1) {
+				if(raritys.Count == 1 && skinsByRarity[skin.rarity].Count == 1) { // the first rarity skin
 					idDefault = skin.id;
 				}
 			}

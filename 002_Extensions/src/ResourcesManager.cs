@@ -338,7 +338,7 @@ public partial class ResourcesManager : MonoBehaviour
 		{
 			string path = string.Empty;
 
-		    path = "Android";
+		    path = "Android/";
             
 			return path;
 		}

@@ -131,7 +131,7 @@ public class SpawnerController : GameEntity
                     result.Transfrom.parent = ParentTransformForSpawned;
                     result.InitFromPrototype(prototypeCtrl);
 
-                    if (additionalEntity)
+                    if (additionalEntity && result is EnemyCharacterController)
                     {
                         EnemyCharacterController enemyCtrl = (EnemyCharacterController)result;
                         enemyCtrl.spawnedEntityOnDead = additionalEntity;
@@ -164,6 +164,8 @@ public class SpawnerController : GameEntity
                 spawnTimer.UpdateTime();
                 if (spawnTimer.GetLeftTime() <= 0)
                 {
+                    // Asleep while the batch spawns; Spawn starts the next interval's timer.
+                    spawnTimer.Sleep();
                     StartCoroutine(Spawn());
                 }
 

@@ -49,13 +49,14 @@ public class TRSTableScale : MonoBehaviour
 
     /// <summary>
     /// Without animation the pose is applied at once and any pending delayed start is cancelled.
-    /// With animation, the current value and the target are stored and Update steps between them.
+    /// With animation, the current value and the target are stored and Update steps between them
+    /// once the delay has passed.
     /// </summary>
     public void Refresh(float newValue, bool isAnimated = false, float delay = 0, float duration = 0)
     {
-        isAnimate = isAnimated;
+        isAnimate = false;
 
-        if (isAnimate == false)
+        if (isAnimated == false)
         {
             animationOldValue = 0f;
             animationNewValue = 0f;
@@ -165,9 +166,9 @@ public class TRSTableScale : MonoBehaviour
             float t = CalculateTrsValue(out minTable, out maxTable, value);
 
             if (minTable.scale != maxTable.scale)
-                return transform.parent.TransformPoint(Vector3.Lerp(minTable.scale, maxTable.scale, t));
+                return Vector3.Scale(transform.parent.lossyScale, Vector3.Lerp(minTable.scale, maxTable.scale, t));
             else
-                return transform.parent.TransformPoint(minTable.scale);
+                return Vector3.Scale(transform.parent.lossyScale, minTable.scale);
         }
 
         return Vector3.zero;
@@ -213,8 +214,9 @@ public class TRSTableScale : MonoBehaviour
 
         if (elementsForParameters.Count > 0)
         {
-            // Keys are spaced evenly from 0 to 1. Five elements give 0, 0.25, 0.5, 0.75 and 1.
-            float oneTableValue = 1f / (elementsForParameters.Count - 1);
+            // Keys are spaced evenly from 0 to 1. Five elements give 0, 0.25, 0.5, 0.75 and 1; one
+            // gives 0.
+            float oneTableValue = elementsForParameters.Count > 1 ? 1f / (elementsForParameters.Count - 1) : 0f;
 
             for (int i = 0; i < elementsForParameters.Count; i++)
             {

@@ -103,8 +103,10 @@ public class UICountableItemSector : IgnoreTimeScale
             currentValue += valuePerSec * realTimeDeltaTime;
             currentRotation += rotatePerSec * realTimeDeltaTime;
             
-            // Only the value decides completion, and a zero rate finishes on the first step.
-            if ((valuePerSec < 0.0f && currentValue < targetValue) || (valuePerSec >= 0.0f && currentValue >= targetValue)) 
+            // Done once both the value and the turn have reached their targets; a zero rate has
+            // reached its target from the first step.
+            if (((valuePerSec < 0.0f && currentValue < targetValue) || (valuePerSec >= 0.0f && currentValue >= targetValue))
+                && ((rotatePerSec < 0.0f && currentRotation < targetRotation) || (rotatePerSec >= 0.0f && currentRotation >= targetRotation))) 
             {
                 currentValue = targetValue;
                 currentRotation = targetRotation;

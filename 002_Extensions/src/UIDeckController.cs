@@ -56,6 +56,7 @@ public class UIDeckController : MonoBehaviour
 
 	void RemoveAllElements ()
 	{
+		elements.Clear ();
 		while (transform.childCount > 0)
 		{
 			// DestroyImmediate so childCount drops each pass; deferred Destroy would never end
@@ -214,7 +215,7 @@ public class UIDeckController : MonoBehaviour
 			tween.to = 1;
 			tween.method = UITweener.Method.EaseInOut;
 			tween.style = UITweener.Style.Once;
-			tween.onFinished = null;
+			tween.onFinished.Clear ();
 			tween.delay = 0;
 			
 			// Sampling at 0 makes alpha 0 on the same frame the object becomes active.
@@ -238,6 +239,10 @@ public class UIDeckController : MonoBehaviour
 				NGUITools.SetActive (gameObject, active: false);
 			});
 			tween.delay = 0;
+		}
+		else
+		{
+			NGUITools.SetActive (gameObject, active: false);
 		}
 	}
 

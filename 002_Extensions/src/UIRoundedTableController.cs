@@ -265,8 +265,9 @@ public class UIRoundedTableController : IgnoreTimeScale
 				this.clipAngleRangeDeg += 360f;
 			}
 			
-			// For example, a 150-degree range with 60-degree sectors gives 2 cells.
-			this.maxVisibleCellsCount = Mathf.FloorToInt ( this.clipAngleRangeDeg / this.sectorAngleDeg );
+			// For example, a 150-degree range with 60-degree sectors gives 3 cells: part way
+			// between steps, a cell at each edge is partly visible.
+			this.maxVisibleCellsCount = Mathf.CeilToInt ( this.clipAngleRangeDeg / this.sectorAngleDeg );
 			
 			int maxSectorsCount = Mathf.FloorToInt ( 360f / this.sectorAngleDeg );
 			

@@ -23,7 +23,7 @@ public class UIWidgetResize : MonoBehaviour
                     anchor.Update();
                 }
             }
-            UIAlignemt2D[] alignment2Ds = gameObject.GetComponentsInChildren<UIAlignemt2D>(true);
+            UIAlignemt2D[] alignment2Ds = content.GetComponentsInChildren<UIAlignemt2D>(true);
             foreach (UIAlignemt2D alignment2D in alignment2Ds)
             {
                 if (!alignment2D.runOnlyOnce)

@@ -16,6 +16,8 @@ namespace Extensions
 				return;
 			}
 			
+			NGUITools.SetActive(texture.gameObject, true);
+			
 			if(atlas.AtlasMaterial != texture.material)
 			{
 				// Cleared so the texture does not override the atlas material's own.

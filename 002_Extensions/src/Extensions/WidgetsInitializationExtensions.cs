@@ -105,6 +105,7 @@ namespace Extensions
 						{
 							if(atlas_ != null && i < uvs_.Count && cell.iconTexture != null)
 							{
+								NGUITools.SetActive(cell.iconTexture.gameObject, true);
 								cell.iconTexture.mainTexture = null;
 								cell.iconTexture.material = atlas_.AtlasMaterial;
 								cell.iconTexture.uvRect = uvs_[i];
@@ -119,6 +120,7 @@ namespace Extensions
 							// hidden.
 							if(atlas_ != null && cell.backgroundTexture != null && bgUv_.width != 0 && bgUv_.height != 0)
 							{
+								NGUITools.SetActive(cell.backgroundTexture.gameObject, true);
 								cell.backgroundTexture.mainTexture = null;
 								cell.backgroundTexture.material = atlas_.AtlasMaterial;
 								cell.backgroundTexture.uvRect = bgUv_;
@@ -205,7 +207,7 @@ namespace Extensions
 					scaleShow.method = UITweener.Method.BounceIn;
 					// UITweener.Begin reuses this object's TweenScale, so the hide callback is
 					// cleared to keep it from firing again.
-					scaleShow.onFinished = null;
+					scaleShow.onFinished.Clear();
 			
 					// Applies the start scale now; zero delay and duration samples it as finished.
 					scaleShow.Sample(0, showDelay == 0 && showDuration == 0);
