@@ -152,6 +152,12 @@ public class ControlsTests : GameTestBase
 		Assert.Equal(new Vector3(100f, 25f, 0f), table.transform.localPosition);
 		Engine.Frames(25);
 		Assert.Equal(new Vector3(50f, 0f, 0f), table.transform.localPosition);
+
+		// Under a moved parent twice the size, the scale a value gives in the world.
+		var parent = Designer.Node("Parent", null, 10f, 20f);
+		parent.transform.localScale = new Vector3(2f, 2f, 2f);
+		table.transform.parent = parent.transform;
+		Assert.Equal(new Vector3(4f, 4f, 4f), table.GetGlobalScale(0.75f));
 	}
 
 	[Fact]
