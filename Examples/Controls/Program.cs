@@ -1,4 +1,4 @@
-// The control library's example: a few 002_Extensions controls built on the stand-ins as a screen would, run for some frames, their layout printed.
+// The control library's example: a few of the game's controls built on the stand-ins as a screen would, run for some frames, their layout printed.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
