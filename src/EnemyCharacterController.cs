@@ -49,7 +49,7 @@ public class EnemyCharacterController : CharacterController
   {
     get
     {
-      this.enemyUIEventListener = (UnityEngine.Object) this.enemyUIEventListener == (UnityEngine.Object) null && (UnityEngine.Object) this.animator != (UnityEngine.Object) null ? this.animator.GetComponent<EnemyUIEventListener>() : this.enemyUIEventListener;
+      this.enemyUIEventListener = this.enemyUIEventListener == null && this.animator != null ? this.animator.GetComponent<EnemyUIEventListener>() : this.enemyUIEventListener;
       return this.enemyUIEventListener;
     }
   }
@@ -58,7 +58,7 @@ public class EnemyCharacterController : CharacterController
   {
     get
     {
-      this.renderers = (object) this.renderers == null || this.renderers.Count == 0 ? new System.Collections.Generic.List<Renderer>((System.Collections.Generic.IEnumerable<Renderer>) this.GetComponentsInChildren<Renderer>()) : this.renderers;
+      this.renderers = this.renderers == null || this.renderers.Count == 0 ? new System.Collections.Generic.List<Renderer>(this.GetComponentsInChildren<Renderer>()) : this.renderers;
       return this.renderers;
     }
   }
@@ -134,7 +134,7 @@ public class EnemyCharacterController : CharacterController
 		  this.StopCoroutine(this.removeSelfFromSceneCoroutine);
 	  
 	  currentZombieData = (ZombieCharacterData)zombieData.Clone();
-	  this.characterData = (CharacterData) this.currentZombieData;
+	  this.characterData = this.currentZombieData;
 	  
 	  enemyAI.SetTarget(target);
 	  
@@ -146,9 +146,9 @@ public class EnemyCharacterController : CharacterController
 	  
 	  Transfrom.position = this.spawnPosition;
 	  
-	  if ( (bool) (Object) this.navMeshAgent )
+	  if ( this.navMeshAgent )
 	  {
-		  ((Behaviour) this.navMeshAgent).enabled = true;
+		  this.navMeshAgent.enabled = true;
 		  this.navMeshAgent.SetDestination(this.spawnPosition);
 	  }
 	  this.isRemovingImmediate = false;
@@ -156,15 +156,15 @@ public class EnemyCharacterController : CharacterController
 	  this.isKilled = false;
 	  this.navMeshAgent.angularSpeed = 10000f;
 	  
-	  if ( (bool) (Object) this.bloodSpotParticleSystem )
+	  if ( this.bloodSpotParticleSystem )
 	  {
 		  this.bloodSpotParticleSystem.Clear();
 	  }
-	  if ( (bool) (Object) this.bloodPlumeParticleSystem )
+	  if ( this.bloodPlumeParticleSystem )
 	  {
 		  this.bloodPlumeParticleSystem.Play();
 	  }
-	  if ( ! (bool) (Object) this.animator )
+	  if ( ! this.animator )
 		  return;
 	  this.animator.SetBool("dead", false);
   }
@@ -179,7 +179,7 @@ public class EnemyCharacterController : CharacterController
     this.meshGroupTransform.localPosition = this.meshGroupTransformDefaultPosition;
     this.enemyAI = this.GetComponent<BaseEnemyAI>();
     this.enemyAI.ParentCtrl = this;
-    this.characterData = (CharacterData) this.currentZombieData;
+    this.characterData = this.currentZombieData;
     this.lastSetDestinationTime = Time.time - this.setDestinationPeriod * Random.Range(0.6f, 1.4f);
     this.targetNavMeshAgentRadius = this.navMeshAgent.radius;
     this.SelectRandomSkin();
@@ -190,22 +190,22 @@ public class EnemyCharacterController : CharacterController
     if ( this.skins.Count > 0 )
     {
       Transform tr = this.skins[Random.Range(0, this.skins.Count)];
-      if ( (bool) (Object) tr )
+      if ( tr )
       {
         this.animator = tr.GetComponent<Animator>();
         this.enemyUIEventListener = tr.GetComponent<EnemyUIEventListener>();
         foreach ( Transform skin in this.skins )
         {
-          if ( (Object) skin != (Object) tr )
+          if ( skin != tr )
             NGUITools.SetActive(skin.gameObject, false);
         }
         NGUITools.SetActive(tr.gameObject, true);
       }
       else
-        Debug.LogError((object) "ERROR: EnemyCharacterController: randomSkinTransform is NULL!");
+        Debug.LogError("ERROR: EnemyCharacterController: randomSkinTransform is NULL!");
     }
     else
-      Debug.LogError((object) "ERROR: EnemyCharacterController: skins list is empty!");
+      Debug.LogError("ERROR: EnemyCharacterController: skins list is empty!");
   }
 
   protected override void SetupAllEventsListeners()
@@ -217,7 +217,7 @@ public class EnemyCharacterController : CharacterController
     EventsManager.AddSimpleDelegate(EGameEvent.OnGameStateChanged, new SimpleEvent.OnFiredEvent(this.OnGameStateChanged));
     this.enemyAI.onEnemyStateChanged = new BaseEnemyAI.OnEnemyStateChanged(this.OnEnemyStateChanged);
     this.enemyAI.onAttackFinished += new BaseEnemyAI.OnAttackFinished(this.OnEnemyAttackFinished);
-    if ( ! (bool) (Object) this.EnemyUIEventListener )
+    if ( ! this.EnemyUIEventListener )
       return;
     this.EnemyUIEventListener.onDeadAnimationFinishedDelegates += new EnemyUIEventListener.OnDeadAnimationFinished(this.OnDeadAnimationFinished);
   }
@@ -229,9 +229,9 @@ public class EnemyCharacterController : CharacterController
     EventsManager.RemoveSimpleDelegate(EGameEvent.OnGameEntitySpawn, new SimpleEvent.OnFiredEvent(this.OnGameEntitySpawn));
     EventsManager.RemoveSimpleDelegate(EGameEvent.OnEnemyStateChanged, new SimpleEvent.OnFiredEvent(this.OnEnemyStateChanged));
     EventsManager.RemoveSimpleDelegate(EGameEvent.OnGameStateChanged, new SimpleEvent.OnFiredEvent(this.OnGameStateChanged));
-    this.enemyAI.onEnemyStateChanged = (BaseEnemyAI.OnEnemyStateChanged) null;
+    this.enemyAI.onEnemyStateChanged = null;
     this.enemyAI.onAttackFinished -= new BaseEnemyAI.OnAttackFinished(this.OnEnemyAttackFinished);
-    if ( ! (bool) (Object) this.EnemyUIEventListener )
+    if ( ! this.EnemyUIEventListener )
       return;
     this.EnemyUIEventListener.onDeadAnimationFinishedDelegates -= new EnemyUIEventListener.OnDeadAnimationFinished(this.OnDeadAnimationFinished);
   }
@@ -241,14 +241,14 @@ public class EnemyCharacterController : CharacterController
     switch ( this.enemyAI.EnemyState )
     {
       case BaseEnemyAI.EEnemyState.run:
-        if ( ! (bool) (Object) this.animator || ! this.animator.isInitialized )
+        if ( ! this.animator || ! this.animator.isInitialized )
           break;
-        this.movementTarget = (bool) (Object) this.enemyAI.Target ? this.enemyAI.Target.GetPosition() : this.Transfrom.position;
+        this.movementTarget = this.enemyAI.Target ? this.enemyAI.Target.GetPosition() : this.Transfrom.position;
         float magnitude = (this.movementTarget - this.Transfrom.position).magnitude;
-        if ( this.enemyAI.EnemyState == BaseEnemyAI.EEnemyState.run && (double) magnitude > 0.100000001490116 )
+        if ( this.enemyAI.EnemyState == BaseEnemyAI.EEnemyState.run && magnitude > 0.1f )
         {
           float num = this.currentZombieData.speed.Value;
-          if ( (double) this.animator.GetFloat("walkCycleOffset") == 0.0 )
+          if ( this.animator.GetFloat("walkCycleOffset") == 0.0f )
             this.animator.SetFloat("walkCycleOffset", Random.Range(0.1f, 1f));
           this.animator.SetFloat("speed", num);
           break;
@@ -257,17 +257,17 @@ public class EnemyCharacterController : CharacterController
         this.animator.SetFloat("walkCycleOffset", 0.0f);
         break;
       case BaseEnemyAI.EEnemyState.eating:
-        if ( ! (bool) (Object) this.animator || ! this.animator.isInitialized )
+        if ( ! this.animator || ! this.animator.isInitialized )
           break;
         this.animator.SetBool("eating", true);
-        ((Behaviour) this.navMeshAgent).enabled = false;
+        this.navMeshAgent.enabled = false;
         break;
       case BaseEnemyAI.EEnemyState.die:
         this.isKilled = true;
         this.OnZombieKilled();
         break;
       case BaseEnemyAI.EEnemyState.stopped:
-        if ( ! (bool) (Object) this.animator || ! this.animator.isInitialized )
+        if ( ! this.animator || ! this.animator.isInitialized )
           break;
         this.animator.SetFloat("speed", 0.0f);
         this.animator.SetFloat("walkCycleOffset", 0.0f);
@@ -283,7 +283,7 @@ public class EnemyCharacterController : CharacterController
   private void OnEnemyStateChanged(object obj)
   {
     BaseEnemyAI baseEnemyAi = (BaseEnemyAI) obj;
-    if ( ! (bool) (Object) baseEnemyAi )
+    if ( ! baseEnemyAi )
       return;
     if ( this.enemyAI.EnemyState == BaseEnemyAI.EEnemyState.run )
       this.movementTarget = baseEnemyAi.Target.GetPosition();
@@ -295,10 +295,10 @@ public class EnemyCharacterController : CharacterController
     switch ( ((GameStateChangedEvent) eventDesc).NewState )
     {
       case EGameState.pause:
-        ((Behaviour) this.enemyAudioSource).enabled = false;
+        this.enemyAudioSource.enabled = false;
         break;
       case EGameState.game:
-        ((Behaviour) this.enemyAudioSource).enabled = true;
+        this.enemyAudioSource.enabled = true;
         break;
       case EGameState.endGame:
         break;
@@ -329,24 +329,24 @@ public class EnemyCharacterController : CharacterController
     this.selfOnDeadSpawner = NGUITools.AddChild<SpawnerController>(this.ParentTranfromForSpawn.gameObject);
     this.selfOnDeadSpawner.spawnDesc = SpawnDesc.CreateDefaultSpawn();
     this.selfOnDeadSpawner.prototypeCtrl = this.spawnedEntityOnDead;
-    this.selfOnDeadSpawner.Setup(this.stack, (ISpawnableChecker) null, this.ParentTranfromForSpawn, this.Transfrom.position, (SpawnAreaDesc) null);
+    this.selfOnDeadSpawner.Setup(this.stack, null, this.ParentTranfromForSpawn, this.Transfrom.position, null);
     this.selfOnDeadSpawner.transform.position = this.GetPosition();
   }
 
   protected void OnZombieKilled()
   {
     this.isKilled = true;
-    ((Behaviour) this.navMeshAgent).enabled = false;
-    if ( (Object) this.currentZombieData.spawnedZombieOnDead != (Object) null )
+    this.navMeshAgent.enabled = false;
+    if ( this.currentZombieData.spawnedZombieOnDead != null )
     {
-      Debug.Log((object) "zombie has spawner!");
+      Debug.Log("zombie has spawner!");
       EnemiesSpawnerController enemiesSpawnerController = NGUITools.AddChild<EnemiesSpawnerController>(this.ParentTranfromForSpawn.gameObject);
       enemiesSpawnerController.spawnDesc = this.currentZombieData.spawnDesc;
       enemiesSpawnerController.prototypeCtrl = this.currentZombieData.spawnedZombieOnDead;
-      enemiesSpawnerController.Setup((ZombieCharacterData) ((EnemyCharacterController) this.currentZombieData.spawnedZombieOnDead).zombieData.Clone(), BaseGameLogic.Instance.enemisObjectsStacks[enemiesSpawnerController.prototypeCtrl.Name], (ISpawnableChecker) new ZombieSpawnChecker(), this.ParentTranfromForSpawn, this.Transfrom.position, (SpawnAreaDesc) null);
+      enemiesSpawnerController.Setup((ZombieCharacterData) ((EnemyCharacterController) this.currentZombieData.spawnedZombieOnDead).zombieData.Clone(), BaseGameLogic.Instance.enemisObjectsStacks[enemiesSpawnerController.prototypeCtrl.Name], new ZombieSpawnChecker(), this.ParentTranfromForSpawn, this.Transfrom.position, null);
       enemiesSpawnerController.transform.position = this.GetPosition();
     }
-    if ( (Object) this.spawnedEntityOnDead != (Object) null && (double) Random.Range(0, GameConstants.maxPercentForRandomRande) < (double) this.chanceForSpawnEntityOnDead )
+    if ( this.spawnedEntityOnDead != null && Random.Range(0, GameConstants.maxPercentForRandomRande) < this.chanceForSpawnEntityOnDead )
     {
       			this.SetupSpawnerFromSelf();
       this.SpawnFromSelf();
@@ -354,19 +354,19 @@ public class EnemyCharacterController : CharacterController
     else
     {
       this.spawnedEntityOnDead = BaseGameLogic.Instance.GetRandomSpawnEntityByDead();
-      if ( (Object) this.spawnedEntityOnDead != (Object) null )
+      if ( this.spawnedEntityOnDead != null )
       {
         this.SetupSpawnerFromSelf();
       }
     }
-    if ( (bool) (Object) this.animator )
+    if ( this.animator )
     {
-      if ( (bool) (Object) this.bloodSpotParticleSystem )
+      if ( this.bloodSpotParticleSystem )
       {
         this.bloodSpotParticleSystem.Clear();
         this.bloodSpotParticleSystem.Play();
       }
-      if ( (bool) (Object) this.bloodPlumeParticleSystem )
+      if ( this.bloodPlumeParticleSystem )
       {
         this.bloodPlumeParticleSystem.Stop();
       }
@@ -384,63 +384,63 @@ public class EnemyCharacterController : CharacterController
     this.CancelInvoke("OnDeadAnimationFinished");
     if ( this.isEnemyDeadCalled )
       return;
-    EventsManager.FireImmediate(EGameEvent.OnEnemyDead, (object) this);
+    EventsManager.FireImmediate(EGameEvent.OnEnemyDead, this);
     this.isEnemyDeadCalled = true;
   }
 
   private void OnEnemyAttackFinished()
   {
-    if ( ! (bool) (Object) this.enemyAI )
+    if ( ! this.enemyAI )
     {
-      Debug.LogError((object) "ERROR: EnemyCharacterController: enemyAI is NULL");
+      Debug.LogError("ERROR: EnemyCharacterController: enemyAI is NULL");
     }
     else if ( this.currentZombieData != null )
     {
-      if ( (bool) (Object) this.animator && this.animator.isInitialized )
+      if ( this.animator && this.animator.isInitialized )
       {
         float num1 = this.animator.GetFloat("damageAnimDuration");
         float num2 = num1 / this.currentZombieData.DamagePeriod;
         this.animator.SetFloat("speed", 0.0f);
         this.animator.SetFloat("damageSpeed", num2);
         this.animator.SetTrigger("damage");
-        if ( (bool) (Object) this.attackAudioClip )
+        if ( this.attackAudioClip )
         {
           this.enemyAudioSource.volume = AudioManager.SfxVolume;
           this.enemyAudioSource.PlayOneShot(this.attackAudioClip);
         }
       }
-      if ( (bool) (Object) this.enemyAI.Target )
+      if ( this.enemyAI.Target )
       {
         if ( this.currentZombieData.attack != null )
         {
           this.enemyAI.Target.TakeDamage((int) this.currentZombieData.attack.Value);
           PlayerTakeDamageDesc eventDesc = new PlayerTakeDamageDesc((this.enemyAI.Target.Transfrom.position + Vector3.up * this.attackPosition.y), this.Transfrom.position - this.enemyAI.Target.Transfrom.position, this.enemyAI.Target);
-          EventsManager.Fire(EGameEvent.OnPlayerTakeDamage, (object) eventDesc);
+          EventsManager.Fire(EGameEvent.OnPlayerTakeDamage, eventDesc);
         }
         else
-          Debug.LogError((object) "ERROR: EnemyCharacterController: currentZombieData.attack is NULL");
+          Debug.LogError("ERROR: EnemyCharacterController: currentZombieData.attack is NULL");
       }
       else
-        Debug.LogError((object) "ERROR: EnemyCharacterController: enemyAI.Target is NULL");
+        Debug.LogError("ERROR: EnemyCharacterController: enemyAI.Target is NULL");
     }
     else
-      Debug.LogError((object) "ERROR: EnemyCharacterController: currentZombieData is NULL");
+      Debug.LogError("ERROR: EnemyCharacterController: currentZombieData is NULL");
   }
 
   private void OnEnemyDeadFinished(object eventDesc)
   {
     EnemyCharacterController characterController = (EnemyCharacterController) eventDesc;
-    if ( !((Object) characterController == (Object) this) || ! NGUITools.GetActive(this.gameObject) )
+    if ( characterController != this || ! NGUITools.GetActive(this.gameObject) )
       return;
-    float num = (float) BaseGameLogic.Instance.AllCharactersInGameCount / (BaseGameLogic.Instance.MaxSpawnedCharacters * 0.666f);
-    this.removeSelfFromSceneCoroutine = this.StartCoroutine(this.RemoveSelfFromScene((float) (2.0 * (double) Mathf.Clamp01(1f - num)), (float) (7.0 * (double) Mathf.Clamp01(1f - num)), (float) (2.0 * (double) Mathf.Clamp01(1f - num))));
+    float num = BaseGameLogic.Instance.AllCharactersInGameCount / (BaseGameLogic.Instance.MaxSpawnedCharacters * 0.666f);
+    this.removeSelfFromSceneCoroutine = this.StartCoroutine(this.RemoveSelfFromScene(2f * Mathf.Clamp01(1f - num), 7f * Mathf.Clamp01(1f - num), 2f * Mathf.Clamp01(1f - num)));
   }
 
   private void OnGameEntitySpawn(object eventDesc)
   {
     SpawnEntityEvent spawnEntityEvent = (SpawnEntityEvent) eventDesc;
 
-    if ( spawnEntityEvent == null || (Object) spawnEntityEvent.spawnerController != (Object) this.selfOnDeadSpawner || !((object) spawnEntityEvent.result is MoneyPickableObjectController) )
+    if ( spawnEntityEvent == null || spawnEntityEvent.spawnerController != this.selfOnDeadSpawner || !(spawnEntityEvent.result is MoneyPickableObjectController) )
       return;
     Vector3 vector3 = spawnEntityEvent.result.Transfrom.localPosition + Vector3.forward * Random.Range(-2f, 2f) + Vector3.right * Random.Range(-2f, 2f);
     spawnEntityEvent.result.Transfrom.localPosition = spawnEntityEvent.result.Transfrom.parent.InverseTransformPoint(this.Transfrom.position);
@@ -462,20 +462,20 @@ public class EnemyCharacterController : CharacterController
   {
     if ( ! this.isRemovingImmediate )
     {
-      yield return (object) new WaitForSeconds(hideBodyDelay);
+      yield return new WaitForSeconds(hideBodyDelay);
       Vector3 finishPosition = this.meshGroupTransform.localPosition + Vector3.down * 2f;
-      if ( (double) duration > 0.0 )
+      if ( duration > 0.0f )
       {
         while ( this.meshGroupTransform.localPosition != finishPosition )
         {
           this.meshGroupTransform.localPosition = Vector3.MoveTowards(this.meshGroupTransform.localPosition, finishPosition, Time.deltaTime / duration);
-          yield return (object) null;
+          yield return null;
         }
       }
       else
         this.meshGroupTransform.localPosition = finishPosition;
     }
-    EventsManager.FireImmediate(EGameEvent.OnRemoveEnemy, (object) this);
+    EventsManager.FireImmediate(EGameEvent.OnRemoveEnemy, this);
     this.RemoveFromGame();
   }
 
@@ -483,7 +483,7 @@ public class EnemyCharacterController : CharacterController
   {
     base.DoUpdate();
     this.enemyAI.UpdateAI();
-    if ( (double) this.enemyAI.CurrentDistanceToTarget >= (double) BaseGameLogic.MaxDistanceToPlayerForRemoveFromMap && this.enemyAI.EnemyState != BaseEnemyAI.EEnemyState.die )
+    if ( this.enemyAI.CurrentDistanceToTarget >= BaseGameLogic.MaxDistanceToPlayerForRemoveFromMap && this.enemyAI.EnemyState != BaseEnemyAI.EEnemyState.die )
     {
       this.isRemovingImmediate = true;
       this.isKilled = false;
@@ -494,19 +494,19 @@ public class EnemyCharacterController : CharacterController
       this.movementTarget = this.enemyAI.UpdateMovement();
       float magnitude = (this.movementTarget - this.Transfrom.position).magnitude;
       this.SetupDistanceObstacleAvoidanceType(magnitude);
-      if ( (double) Time.time - (double) this.lastSetDestinationTime >= (double) this.setDestinationPeriod && this.movementTarget != this.lastMovementTarget && ((Behaviour) this.navMeshAgent).enabled )
+      if ( Time.time - this.lastSetDestinationTime >= this.setDestinationPeriod && this.movementTarget != this.lastMovementTarget && this.navMeshAgent.enabled )
       {
         this.navMeshAgent.SetDestination(this.movementTarget);
         this.lastSetDestinationTime = Time.time;
         this.lastMovementTarget = this.movementTarget;
         this.PlayRandomIdleAudioClip();
       }
-      if ( (bool) (Object) this.animator || this.enemyAI is GoldenAI )
+      if ( this.animator || this.enemyAI is GoldenAI )
       {
-        float num = (bool) (Object) this.animator ? this.animator.GetFloat("animationSpeed") : 1f;
+        float num = this.animator ? this.animator.GetFloat("animationSpeed") : 1f;
         this.navMeshAgent.speed = this.movementTarget != this.Transfrom.position ? this.currentZombieData.speed.Value * num : 0.0f;
       }
-      if ( (double) this.navMeshAgent.radius == (double) this.targetNavMeshAgentRadius )
+      if ( this.navMeshAgent.radius == this.targetNavMeshAgentRadius )
         return;
       this.navMeshAgent.radius = Mathf.MoveTowards(this.navMeshAgent.radius, this.targetNavMeshAgentRadius, Time.deltaTime * this.speedChangingNavMeshAgentRadius);
     }
@@ -514,7 +514,7 @@ public class EnemyCharacterController : CharacterController
 
   private void PlayRandomIdleAudioClip()
   {
-    if ( (double) Random.Range(0.0f, 1f) > (double) this.playRandomIdleAudioClipProbability || this.idleAudioClips == null || this.idleAudioClips.Count <= 0 )
+    if ( Random.Range(0.0f, 1f) > this.playRandomIdleAudioClipProbability || this.idleAudioClips == null || this.idleAudioClips.Count <= 0 )
       return;
     int index = Random.Range(0, this.idleAudioClips.Count);
     this.enemyAudioSource.volume = AudioManager.SfxVolume;
@@ -525,10 +525,10 @@ public class EnemyCharacterController : CharacterController
 
   private void SetupDistanceObstacleAvoidanceType(float distanceToTarget)
   {
-    this.distancesObstacleAvoidanceTypeData.Sort((System.Comparison<DistanceObstacleAvoidanceTypeData>) ((x, y) => y.distance.CompareTo(x.distance)));
+    this.distancesObstacleAvoidanceTypeData.Sort((x, y) => y.distance.CompareTo(x.distance));
     foreach ( DistanceObstacleAvoidanceTypeData avoidanceTypeData in this.distancesObstacleAvoidanceTypeData )
     {
-      if ( (double) distanceToTarget > (double) avoidanceTypeData.distance )
+      if ( distanceToTarget > avoidanceTypeData.distance )
       {
         this.navMeshAgent.obstacleAvoidanceType = avoidanceTypeData.obstacleAvoidanceType;
         this.navMeshAgent.avoidancePriority = avoidanceTypeData.avoidancePriority;
