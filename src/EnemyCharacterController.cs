@@ -20,10 +20,6 @@ public class EnemyCharacterController : CharacterController
   private float targetNavMeshAgentRadius;
   private Coroutine removeSelfFromSceneCoroutine;
 
-  public EnemyCharacterController()
-    {
-    }
-
   private Vector3 spawnPosition = Vector3.zero;
   public Vector3 SpawnPosition
   {
@@ -189,17 +185,17 @@ public class EnemyCharacterController : CharacterController
   {
     if ( this.skins.Count > 0 )
     {
-      Transform tr = this.skins[Random.Range(0, this.skins.Count)];
-      if ( tr )
+      Transform randomSkinTransform = this.skins[Random.Range(0, this.skins.Count)];
+      if ( randomSkinTransform )
       {
-        this.animator = tr.GetComponent<Animator>();
-        this.enemyUIEventListener = tr.GetComponent<EnemyUIEventListener>();
+        this.animator = randomSkinTransform.GetComponent<Animator>();
+        this.enemyUIEventListener = randomSkinTransform.GetComponent<EnemyUIEventListener>();
         foreach ( Transform skin in this.skins )
         {
-          if ( skin != tr )
+          if ( skin != randomSkinTransform )
             NGUITools.SetActive(skin.gameObject, false);
         }
-        NGUITools.SetActive(tr.gameObject, true);
+        NGUITools.SetActive(randomSkinTransform.gameObject, true);
       }
       else
         Debug.LogError("ERROR: EnemyCharacterController: randomSkinTransform is NULL!");
@@ -211,29 +207,29 @@ public class EnemyCharacterController : CharacterController
   protected override void SetupAllEventsListeners()
   {
     base.SetupAllEventsListeners();
-    EventsManager.AddSimpleDelegate(EGameEvent.OnEnemyDead, new SimpleEvent.OnFiredEvent(this.OnEnemyDeadFinished));
-    EventsManager.AddSimpleDelegate(EGameEvent.OnGameEntitySpawn, new SimpleEvent.OnFiredEvent(this.OnGameEntitySpawn));
-    EventsManager.AddSimpleDelegate(EGameEvent.OnEnemyStateChanged, new SimpleEvent.OnFiredEvent(this.OnEnemyStateChanged));
-    EventsManager.AddSimpleDelegate(EGameEvent.OnGameStateChanged, new SimpleEvent.OnFiredEvent(this.OnGameStateChanged));
-    this.enemyAI.onEnemyStateChanged = new BaseEnemyAI.OnEnemyStateChanged(this.OnEnemyStateChanged);
-    this.enemyAI.onAttackFinished += new BaseEnemyAI.OnAttackFinished(this.OnEnemyAttackFinished);
+    EventsManager.AddSimpleDelegate(EGameEvent.OnEnemyDead, this.OnEnemyDeadFinished);
+    EventsManager.AddSimpleDelegate(EGameEvent.OnGameEntitySpawn, this.OnGameEntitySpawn);
+    EventsManager.AddSimpleDelegate(EGameEvent.OnEnemyStateChanged, this.OnEnemyStateChanged);
+    EventsManager.AddSimpleDelegate(EGameEvent.OnGameStateChanged, this.OnGameStateChanged);
+    this.enemyAI.onEnemyStateChanged = this.OnEnemyStateChanged;
+    this.enemyAI.onAttackFinished += this.OnEnemyAttackFinished;
     if ( ! this.EnemyUIEventListener )
       return;
-    this.EnemyUIEventListener.onDeadAnimationFinishedDelegates += new EnemyUIEventListener.OnDeadAnimationFinished(this.OnDeadAnimationFinished);
+    this.EnemyUIEventListener.onDeadAnimationFinishedDelegates += this.OnDeadAnimationFinished;
   }
 
   protected override void RemoveAllEventsListeners()
   {
     base.RemoveAllEventsListeners();
-    EventsManager.RemoveSimpleDelegate(EGameEvent.OnEnemyDead, new SimpleEvent.OnFiredEvent(this.OnEnemyDeadFinished));
-    EventsManager.RemoveSimpleDelegate(EGameEvent.OnGameEntitySpawn, new SimpleEvent.OnFiredEvent(this.OnGameEntitySpawn));
-    EventsManager.RemoveSimpleDelegate(EGameEvent.OnEnemyStateChanged, new SimpleEvent.OnFiredEvent(this.OnEnemyStateChanged));
-    EventsManager.RemoveSimpleDelegate(EGameEvent.OnGameStateChanged, new SimpleEvent.OnFiredEvent(this.OnGameStateChanged));
+    EventsManager.RemoveSimpleDelegate(EGameEvent.OnEnemyDead, this.OnEnemyDeadFinished);
+    EventsManager.RemoveSimpleDelegate(EGameEvent.OnGameEntitySpawn, this.OnGameEntitySpawn);
+    EventsManager.RemoveSimpleDelegate(EGameEvent.OnEnemyStateChanged, this.OnEnemyStateChanged);
+    EventsManager.RemoveSimpleDelegate(EGameEvent.OnGameStateChanged, this.OnGameStateChanged);
     this.enemyAI.onEnemyStateChanged = null;
-    this.enemyAI.onAttackFinished -= new BaseEnemyAI.OnAttackFinished(this.OnEnemyAttackFinished);
+    this.enemyAI.onAttackFinished -= this.OnEnemyAttackFinished;
     if ( ! this.EnemyUIEventListener )
       return;
-    this.EnemyUIEventListener.onDeadAnimationFinishedDelegates -= new EnemyUIEventListener.OnDeadAnimationFinished(this.OnDeadAnimationFinished);
+    this.EnemyUIEventListener.onDeadAnimationFinishedDelegates -= this.OnDeadAnimationFinished;
   }
 
   private void EnemyStateChanged()
@@ -247,10 +243,9 @@ public class EnemyCharacterController : CharacterController
         float magnitude = (this.movementTarget - this.Transfrom.position).magnitude;
         if ( this.enemyAI.EnemyState == BaseEnemyAI.EEnemyState.run && magnitude > 0.1f )
         {
-          float num = this.currentZombieData.speed.Value;
           if ( this.animator.GetFloat("walkCycleOffset") == 0.0f )
             this.animator.SetFloat("walkCycleOffset", Random.Range(0.1f, 1f));
-          this.animator.SetFloat("speed", num);
+          this.animator.SetFloat("speed", this.currentZombieData.speed.Value);
           break;
         }
         this.animator.SetFloat("speed", 0.0f);
@@ -280,9 +275,9 @@ public class EnemyCharacterController : CharacterController
     this.EnemyStateChanged();
   }
 
-  private void OnEnemyStateChanged(object obj)
+  private void OnEnemyStateChanged(object eventDesc)
   {
-    BaseEnemyAI baseEnemyAi = (BaseEnemyAI) obj;
+    BaseEnemyAI baseEnemyAi = (BaseEnemyAI) eventDesc;
     if ( ! baseEnemyAi )
       return;
     if ( this.enemyAI.EnemyState == BaseEnemyAI.EEnemyState.run )
@@ -398,10 +393,9 @@ public class EnemyCharacterController : CharacterController
     {
       if ( this.animator && this.animator.isInitialized )
       {
-        float num1 = this.animator.GetFloat("damageAnimDuration");
-        float num2 = num1 / this.currentZombieData.DamagePeriod;
+        float damageSpeed = this.animator.GetFloat("damageAnimDuration") / this.currentZombieData.DamagePeriod;
         this.animator.SetFloat("speed", 0.0f);
-        this.animator.SetFloat("damageSpeed", num2);
+        this.animator.SetFloat("damageSpeed", damageSpeed);
         this.animator.SetTrigger("damage");
         if ( this.attackAudioClip )
         {
@@ -432,8 +426,8 @@ public class EnemyCharacterController : CharacterController
     EnemyCharacterController characterController = (EnemyCharacterController) eventDesc;
     if ( characterController != this || ! NGUITools.GetActive(this.gameObject) )
       return;
-    float num = BaseGameLogic.Instance.AllCharactersInGameCount / (BaseGameLogic.Instance.MaxSpawnedCharacters * 0.666f);
-    this.removeSelfFromSceneCoroutine = this.StartCoroutine(this.RemoveSelfFromScene(2f * Mathf.Clamp01(1f - num), 7f * Mathf.Clamp01(1f - num), 2f * Mathf.Clamp01(1f - num)));
+    float crowdRatio = BaseGameLogic.Instance.AllCharactersInGameCount / (BaseGameLogic.Instance.MaxSpawnedCharacters * 0.666f);
+    this.removeSelfFromSceneCoroutine = this.StartCoroutine(this.RemoveSelfFromScene(2f * Mathf.Clamp01(1f - crowdRatio), 7f * Mathf.Clamp01(1f - crowdRatio), 2f * Mathf.Clamp01(1f - crowdRatio)));
   }
 
   private void OnGameEntitySpawn(object eventDesc)
@@ -442,14 +436,14 @@ public class EnemyCharacterController : CharacterController
 
     if ( spawnEntityEvent == null || spawnEntityEvent.spawnerController != this.selfOnDeadSpawner || !(spawnEntityEvent.result is MoneyPickableObjectController) )
       return;
-    Vector3 vector3 = spawnEntityEvent.result.Transfrom.localPosition + Vector3.forward * Random.Range(-2f, 2f) + Vector3.right * Random.Range(-2f, 2f);
+    Vector3 dropPosition = spawnEntityEvent.result.Transfrom.localPosition + Vector3.forward * Random.Range(-2f, 2f) + Vector3.right * Random.Range(-2f, 2f);
     spawnEntityEvent.result.Transfrom.localPosition = spawnEntityEvent.result.Transfrom.parent.InverseTransformPoint(this.Transfrom.position);
     UICurvePositionTween curvePositionTween = UITweener.Begin<UICurvePositionTween>(spawnEntityEvent.result.gameObject, 0.5f);
 
     curvePositionTween.delay = 0.0f;
     curvePositionTween.from = curvePositionTween.position;
-    curvePositionTween.through = curvePositionTween.position + (vector3 - curvePositionTween.position) * 0.5f + Vector3.up * 5f;
-    curvePositionTween.to = vector3;
+    curvePositionTween.through = curvePositionTween.position + (dropPosition - curvePositionTween.position) * 0.5f + Vector3.up * 5f;
+    curvePositionTween.to = dropPosition;
     curvePositionTween.style = UITweener.Style.Once;
     curvePositionTween.method = UITweener.Method.EaseInOut;
     curvePositionTween.Sample(0.0f, false);
@@ -503,8 +497,8 @@ public class EnemyCharacterController : CharacterController
       }
       if ( this.animator || this.enemyAI is GoldenAI )
       {
-        float num = this.animator ? this.animator.GetFloat("animationSpeed") : 1f;
-        this.navMeshAgent.speed = this.movementTarget != this.Transfrom.position ? this.currentZombieData.speed.Value * num : 0.0f;
+        float animationSpeed = this.animator ? this.animator.GetFloat("animationSpeed") : 1f;
+        this.navMeshAgent.speed = this.movementTarget != this.Transfrom.position ? this.currentZombieData.speed.Value * animationSpeed : 0.0f;
       }
       if ( this.navMeshAgent.radius == this.targetNavMeshAgentRadius )
         return;
