@@ -8,8 +8,4 @@ public class MapCameraEulerAngles
   public float x;
   [Range(0.0f, 360f)]
   public float y;
-
-  public MapCameraEulerAngles()
-    {
-    }
 }
