@@ -19,9 +19,7 @@ public class PerkPickupableObjectController : BasePickupableObjectController
 	
 	protected override BasePickupController FindPickupController(GameObject gObject)
 	{
-		PerkPickupController basePickupController = gObject.GetComponent<PerkPickupController>();
-		
-		return basePickupController;
+		return gObject.GetComponent<PerkPickupController>();
 	}
 	
 	public void PlayPerkPickupAudioClip()

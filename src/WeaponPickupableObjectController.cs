@@ -8,8 +8,6 @@ public class WeaponPickupableObjectController : BasePickupableObjectController
 
 	protected override BasePickupController FindPickupController(GameObject gObject)
 	{
-		WeaponPickupController basePickupController = gObject.GetComponent<WeaponPickupController>();
-		
-		return basePickupController;
+		return gObject.GetComponent<WeaponPickupController>();
 	}
 }
