@@ -33,8 +33,8 @@ public class UIWidgetResize : MonoBehaviour
             }
 
             Bounds bounds = NGUIMath.CalculateRelativeWidgetBounds(content, false);
-            target.width = (int)Mathf.CeilToInt(bounds.size.x);
-            target.height = (int)Mathf.CeilToInt(bounds.size.y);
+            target.width = Mathf.CeilToInt(bounds.size.x);
+            target.height = Mathf.CeilToInt(bounds.size.y);
             
             // In edit mode it keeps resizing every frame; in play mode it stops after the first
             // sizing when runOnlyOnce is set.
