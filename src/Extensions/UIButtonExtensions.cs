@@ -33,11 +33,11 @@ namespace Extensions
             {
                 // With the icon at x 20 and width 40 this is 60. The label moves to offset − 30
                 // and shrinks by 60 / scaleCoeff.
-                float iconHalfWidth = icon.transform.localPosition.x + icon.width;
+                float iconExtent = icon.transform.localPosition.x + icon.width;
 
-                position.x = offset - iconHalfWidth / 2;
+                position.x = offset - iconExtent / 2;
 
-                width -= (int)(iconHalfWidth / scaleCoeff);
+                width -= (int)(iconExtent / scaleCoeff);
             }
             else
             {
