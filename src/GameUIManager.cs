@@ -1009,7 +1009,7 @@ public class GameUIManager : UIController
             NGUITools.SetActive(tutorialEndButton.gameObject, false);
             if (!PlayerPrefsManager.HasKey(PLAYERPREFS_FIRTS_FREEGIFTBTN_SHOW))
             {
-                PlayerPrefsManager.SetInt(PLAYERPREFS_FIRTS_FREEGIFTBTN_SHOW, (int)2, true, true);
+                PlayerPrefsManager.SetInt(PLAYERPREFS_FIRTS_FREEGIFTBTN_SHOW, 2, true, true);
             }
         }
         else
@@ -1017,7 +1017,7 @@ public class GameUIManager : UIController
             tutorialMoveUILabel.InitializeLabelWithTextSafely(GameStrings.GetLocalizedString(GameStrings.Game_Tutorial_Move));
             tutorialShootUILabel.InitializeLabelWithTextSafely(GameStrings.GetLocalizedString(GameStrings.Game_Tutorial_Shot));
 
-            PlayerPrefsManager.SetInt(PLAYERPREFS_FIRTS_FREEGIFTBTN_SHOW, (int)0, true, true);
+            PlayerPrefsManager.SetInt(PLAYERPREFS_FIRTS_FREEGIFTBTN_SHOW, 0, true, true);
         }
     }
 
@@ -1136,7 +1136,7 @@ public class GameUIManager : UIController
             }
             else
             {
-                PlayerPrefsManager.SetInt(string.Format(PLAYERPREFS_WAS_NEW_SKIN, PlayerData.Instance.SkinId), (int)2, true, true);
+                PlayerPrefsManager.SetInt(string.Format(PLAYERPREFS_WAS_NEW_SKIN, PlayerData.Instance.SkinId), 2, true, true);
                 ShowRateUsBtn();
             }
         }
@@ -1841,11 +1841,11 @@ public class GameUIManager : UIController
 
         if (PlayerPrefsManager.GetInt(PLAYERPREFS_FIRTS_FREEGIFTBTN_SHOW, 0) == 0)
         {
-            PlayerPrefsManager.SetInt(PLAYERPREFS_FIRTS_FREEGIFTBTN_SHOW, (int)1, true, true);
+            PlayerPrefsManager.SetInt(PLAYERPREFS_FIRTS_FREEGIFTBTN_SHOW, 1, true, true);
         }
         else if (PlayerPrefsManager.GetInt(PLAYERPREFS_FIRTS_FREEGIFTBTN_SHOW, 0) == 1)
         {
-            PlayerPrefsManager.SetInt(PLAYERPREFS_FIRTS_FREEGIFTBTN_SHOW, (int)2, true, true);
+            PlayerPrefsManager.SetInt(PLAYERPREFS_FIRTS_FREEGIFTBTN_SHOW, 2, true, true);
         }
     }
 
@@ -2057,7 +2057,7 @@ public class GameUIManager : UIController
 
         if (PlayerPrefsManager.GetInt(PLAYERPREFS_FIRTS_FREEGIFTBTN_SHOW, 0) == 0)
         {
-            PlayerPrefsManager.SetInt(PLAYERPREFS_FIRTS_FREEGIFTBTN_SHOW, (int)1, true, true);
+            PlayerPrefsManager.SetInt(PLAYERPREFS_FIRTS_FREEGIFTBTN_SHOW, 1, true, true);
         }
     }
 
