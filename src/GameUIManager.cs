@@ -678,19 +678,16 @@ public class GameUIManager : UIController
 
     bool IsStateForFreeGift()
     {
-        bool isState = BaseGameLogic.Instance.State == EGameState.endGame ||
-                       BaseGameLogic.Instance.State == EGameState.settings ||
-                       BaseGameLogic.Instance.State == EGameState.top ||
-                       BaseGameLogic.Instance.State == EGameState.undefined ||
-                       BaseGameLogic.Instance.State == EGameState.prepare;
-
-        return isState;
+        return BaseGameLogic.Instance.State == EGameState.endGame ||
+               BaseGameLogic.Instance.State == EGameState.settings ||
+               BaseGameLogic.Instance.State == EGameState.top ||
+               BaseGameLogic.Instance.State == EGameState.undefined ||
+               BaseGameLogic.Instance.State == EGameState.prepare;
     }
 
     void SwitchToFreeGiftStateFromPause()
     {
-        bool isState = IsStateForFreeGift();
-        if (isState)
+        if (IsStateForFreeGift())
         {
             IsDie = true;
             EventsManager.Fire(EGameEvent.OnGameStateChanged, new GameStateChangedEvent(EGameState.freeGift, BaseGameLogic.Instance.State));
@@ -2007,8 +2004,7 @@ public class GameUIManager : UIController
 
                 if (userData != null)
                 {
-                    TopPlayerDataCellUIController p = childTransform.GetComponent<TopPlayerDataCellUIController>();
-                    p.Setup(scoreData.rank, userData.userName, scoreData.value, Social.localUser.id == scoreData.userID, i < 50);
+                    childTransform.GetComponent<TopPlayerDataCellUIController>().Setup(scoreData.rank, userData.userName, scoreData.value, Social.localUser.id == scoreData.userID, i < 50);
                 }
                 else
                 {
