@@ -2110,11 +2110,11 @@ public class GameUIManager : UIController
                     PlayerSkinController playerSkinController = goSkin.GetComponent<PlayerSkinController>();
                     playerSkinController.SetupShopState();
 
-                    Renderer[] rs = goSkin.GetComponentsInChildren<Renderer>();
-                    for (int i = 0; i < rs.Length; i++)
+                    Renderer[] renderers = goSkin.GetComponentsInChildren<Renderer>();
+                    for (int i = 0; i < renderers.Length; i++)
                     {
-                        rs[i].shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
-                        rs[i].receiveShadows = false;
+                        renderers[i].shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
+                        renderers[i].receiveShadows = false;
                     }
                 }
 
@@ -2475,35 +2475,35 @@ public class GameUIManager : UIController
             float fadeDelay = 0.8f;
             float fadeDuration = 0.5f;
 
-            GameObject addMoneyCounterGameObject = Instantiate<GameObject>(popupMessagePrefab);
-            NGUITools.SetActive(addMoneyCounterGameObject, true);
-            addMoneyCounterGameObject.transform.parent = popupMessagePrefab.transform.parent;
-            addMoneyCounterGameObject.transform.localPosition = popupMessagePrefab.transform.localPosition;
-            addMoneyCounterGameObject.transform.localScale = popupMessagePrefab.transform.localScale;
-            addMoneyCounterGameObject.transform.localEulerAngles = popupMessagePrefab.transform.localEulerAngles;
+            GameObject popupMessageGameObject = Instantiate<GameObject>(popupMessagePrefab);
+            NGUITools.SetActive(popupMessageGameObject, true);
+            popupMessageGameObject.transform.parent = popupMessagePrefab.transform.parent;
+            popupMessageGameObject.transform.localPosition = popupMessagePrefab.transform.localPosition;
+            popupMessageGameObject.transform.localScale = popupMessagePrefab.transform.localScale;
+            popupMessageGameObject.transform.localEulerAngles = popupMessagePrefab.transform.localEulerAngles;
 
-            UILabel addMoneyCounterUILabel = addMoneyCounterGameObject.GetComponentInChildren<UILabel>(true);
+            UILabel popupMessageUILabel = popupMessageGameObject.GetComponentInChildren<UILabel>(true);
 
-            addMoneyCounterUILabel.InitializeLabelWithTextSafely(message);
-            addMoneyCounterUILabel.color = color;
+            popupMessageUILabel.InitializeLabelWithTextSafely(message);
+            popupMessageUILabel.color = color;
 
-            TweenScale tsAddMoneyCounterGameObject = UITweener.Begin<TweenScale>(addMoneyCounterGameObject, animationDuration);
-            tsAddMoneyCounterGameObject.delay = 0.01f;
-            tsAddMoneyCounterGameObject.from = addMoneyCounterGameObject.transform.localScale * 1.75f;
-            tsAddMoneyCounterGameObject.to = addMoneyCounterGameObject.transform.localScale * 0.75f;
-            tsAddMoneyCounterGameObject.method = UITweener.Method.EaseIn;
+            TweenScale tsPopupMessageGameObject = UITweener.Begin<TweenScale>(popupMessageGameObject, animationDuration);
+            tsPopupMessageGameObject.delay = 0.01f;
+            tsPopupMessageGameObject.from = popupMessageGameObject.transform.localScale * 1.75f;
+            tsPopupMessageGameObject.to = popupMessageGameObject.transform.localScale * 0.75f;
+            tsPopupMessageGameObject.method = UITweener.Method.EaseIn;
 
-            addMoneyCounterGameObject.transform.localScale = Vector3.zero;
+            popupMessageGameObject.transform.localScale = Vector3.zero;
 
-            TweenPosition tpAddMoneyCounterGameObject = UITweener.Begin<TweenPosition>(addMoneyCounterGameObject, moveDuration);
-            tpAddMoneyCounterGameObject.delay = animationDelay;
-            tpAddMoneyCounterGameObject.from = addMoneyCounterGameObject.transform.localPosition;
-            tpAddMoneyCounterGameObject.to = addMoneyCounterGameObject.transform.localPosition + Vector3.up * camHeight * 0.5f;
-            tpAddMoneyCounterGameObject.method = UITweener.Method.EaseIn;
+            TweenPosition tpPopupMessageGameObject = UITweener.Begin<TweenPosition>(popupMessageGameObject, moveDuration);
+            tpPopupMessageGameObject.delay = animationDelay;
+            tpPopupMessageGameObject.from = popupMessageGameObject.transform.localPosition;
+            tpPopupMessageGameObject.to = popupMessageGameObject.transform.localPosition + Vector3.up * camHeight * 0.5f;
+            tpPopupMessageGameObject.method = UITweener.Method.EaseIn;
 
-            FadeGameObject(addMoneyCounterGameObject, true, false, true, fadeDuration, fadeDelay, new EventDelegate(() =>
+            FadeGameObject(popupMessageGameObject, true, false, true, fadeDuration, fadeDelay, new EventDelegate(() =>
             {
-                Destroy(addMoneyCounterGameObject);
+                Destroy(popupMessageGameObject);
             }));
         }
     }
