@@ -76,13 +76,12 @@ public class OSInfo
     {
         get {
             var device = DeviceVersion;
-            var result = (
+            return (
                 device != EDeviceVersion.iphone_6S &&
                 device != EDeviceVersion.iphone_6_Plus && 
                 device != EDeviceVersion.iphone_6S_Plus &&
                 device != EDeviceVersion.iphone_6 &&
                 device != EDeviceVersion.iphone_5S);
-            return result;
         }
     }
 
