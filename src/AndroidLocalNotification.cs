@@ -7,10 +7,6 @@ class AndroidLocalNotification
 {
     private const string FullClassName = "com.hippogames.simpleandroidnotifications.Controller";
 
-    public AndroidLocalNotification()
-    {
-    }
-
     //change default MainActivity bootclass, change it only if necessary
     private static string MainActivityClassName = "com.unity3d.player.UnityPlayerActivity";
 
