@@ -68,7 +68,7 @@ public class BaseGameLogic : MonoBehaviour
                     continue;
 
                 haven = true;
-                var roll = rnd.Next(100);
+                var roll = rnd.Next(GameConstants.maxPercentForRandomRande);
                 if (spawnDesc.chance > roll)
                 {
                     spawnDesc.isDroped = true;
@@ -105,7 +105,7 @@ public class BaseGameLogic : MonoBehaviour
         {
             System.Random rnd = new System.Random(this.playerCharacterController.PlayerCharacterData.score);
 
-            var roll = rnd.Next(100);
+            var roll = rnd.Next(GameConstants.maxPercentForRandomRande);
 
             if (chanceDropPermanentPerk > roll)
             {
