@@ -61,13 +61,13 @@ public class BaseGameLogic : MonoBehaviour
             if (desc.timeStart > passedGameTime || desc.timeEnd < passedGameTime)
                 continue;
             
-            bool haven = false;
+            bool hasUndropped = false;
             foreach (var spawnDesc in desc.descs)
             {
                 if (spawnDesc.isDroped)
                     continue;
 
-                haven = true;
+                hasUndropped = true;
                 var roll = rnd.Next(GameConstants.maxPercentForRandomRande);
                 if (spawnDesc.chance > roll)
                 {
@@ -76,7 +76,7 @@ public class BaseGameLogic : MonoBehaviour
                     return spawnDesc.entity;
                 }
             }
-            if (!haven)
+            if (!hasUndropped)
             {
                 foreach (var spawnDesc in desc.descs)
                 {
