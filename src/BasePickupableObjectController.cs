@@ -98,9 +98,9 @@ public abstract class BasePickupableObjectController : GameEntity
 
 	protected virtual void OnDestroyPickupableObject(object obj)
 	{
-		BasePickupableObjectController spo = (BasePickupableObjectController) obj;
+		BasePickupableObjectController pickupableObject = (BasePickupableObjectController) obj;
 		
-		if (spo == this)
+		if (pickupableObject == this)
 		{
 			RemoveFromGame();
 		}
@@ -115,9 +115,7 @@ public abstract class BasePickupableObjectController : GameEntity
 
 	protected virtual BasePickupController FindPickupController(GameObject gObject)
 	{
-		BasePickupController basePickupController = gObject.GetComponent<BasePickupController>();
-		
-		return basePickupController;
+		return gObject.GetComponent<BasePickupController>();
 	}
 	
 	private void OnTriggerEnter(Collider other)
