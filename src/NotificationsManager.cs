@@ -131,9 +131,7 @@ public class NotificationsManager : MonoBehaviour
 	
 	private static DateTime CurrentTime {
 		get {
-			DateTime currentTime = DateTime.Now;
-			
-			return currentTime;
+			return DateTime.Now;
 		}
 	}
 
@@ -187,7 +185,7 @@ public class NotificationsManager : MonoBehaviour
 	/// </summary>
 	private static DateTime CreateDateInMorning (DateTime date)
 	{
-		date = CreateAfternoon (date);
+		date = CreateMidnight (date);
 		date = date.AddHours (END_NIGHT_HOUR);
 		return AddRangeToDataTime (date, 2, 60);
 	}
@@ -202,7 +200,7 @@ public class NotificationsManager : MonoBehaviour
 	/// <summary>
 	/// Moves to midnight of the same date. Milliseconds are not cleared.
 	/// </summary>
-	private static DateTime CreateAfternoon (DateTime date)
+	private static DateTime CreateMidnight (DateTime date)
 	{
 		date = date.AddSeconds (-date.Second);
 		date = date.AddMinutes (-date.Minute);
