@@ -43,8 +43,8 @@ public class ShahidBeltPerkBehaviour : PerkBehaviour
         // The bonus is non-stackable, non-continuous and lasts as long as the timer, so both end
         // together.
         defenceModificator = new StatModificatorSummand(false, ctrlr.TimeToActivate, ctrlr.DefenceValue, false);
-        var ctrl2 = gameObject.GetComponent<CharacterController>();
-        playerData = ctrl2.CharacterData;
+        var charCtrl = gameObject.GetComponent<CharacterController>();
+        playerData = charCtrl.CharacterData;
         playerData.defence.AddModificator(defenceModificator);
 
         // With zero or less no timer runs, and the base update never triggers the blast.
