@@ -292,8 +292,7 @@ public partial class ResourcesManager : MonoBehaviour
 				string resourceName = allAssetNames.FirstOrDefault(s => s.Contains(pathVariant.ToLower()));
 				if (!string.IsNullOrEmpty(resourceName))
 				{
-					UnityEngine.Object resource = b.LoadAsset(resourceName);
-					return resource;
+					return b.LoadAsset(resourceName);
 				}
 			}
 
