@@ -173,8 +173,7 @@ public class GameCameraController : MonoBehaviour
     
     public Vector3 GetCameraRelativeDirection(Vector3 globalDirection)
     {                        
-        Vector3 vecDirection = Quaternion.Euler(new Vector3(0f, CameraTransform.eulerAngles.y, 0f)) * globalDirection;
-        return vecDirection;
+        return Quaternion.Euler(new Vector3(0f, CameraTransform.eulerAngles.y, 0f)) * globalDirection;
     }
     
     public Vector3 GetCameraRelativeRotationForPlayer(Vector3 globalRotation)
