@@ -71,8 +71,7 @@ public class GameWorldGenerator : GameEntity
 	
 	private GameWorldZone GetRandomGameZone()
 	{
-		GameWorldZone gameZone = currGameZone.GetRandomNextAvailableZone();
-		return gameZone;
+		return currGameZone.GetRandomNextAvailableZone();
 	}
 	
 	protected override void SetupAllEventsListeners()
