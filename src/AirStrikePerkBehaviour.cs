@@ -53,13 +53,11 @@ public class AirStrikePerkBehaviour : PerkBehaviour
         // The marker has no parent, so it is set back to the activation spot each frame instead of
         // following the player.
         timerTransform.position = startPosition;
-        string LeftTime = StringTools.FloatTimeTo24hTextFormat(perkTimer.GetLeftSecond(),
+        timerUILabel.InitializeLabelWithTextSafely(StringTools.FloatTimeTo24hTextFormat(perkTimer.GetLeftSecond(),
             GameStrings.GetLocalizedString(GameStrings.TimeDays),
             GameStrings.GetLocalizedString(GameStrings.TimeHour),
             GameStrings.GetLocalizedString(GameStrings.TimeMinutes),
-            string.Empty);
-
-        timerUILabel.InitializeLabelWithTextSafely(LeftTime);
+            string.Empty));
     }
 
     private void ShowTimer()
