@@ -120,8 +120,7 @@ public class BaseEnemyAI : GameEntity
                 if (CanAttack && ((Time.time - lastAttackTime) >= damagePeriod) &&
                     target is PlayerCharacterController)
                 {
-                    PlayerCharacterController playerController = (PlayerCharacterController)target;
-                    if (playerController.CharacterData.Health > 0)
+                    if (((PlayerCharacterController)target).CharacterData.Health > 0)
                     {
                         Transfrom.forward = directionToTarget;
 
