@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class BulletDamageDesc
 {
-    public UnityEngine.Vector3 position = Vector3.zero;
-    public UnityEngine.Vector3 direction = Vector3.zero;
+    public Vector3 position = Vector3.zero;
+    public Vector3 direction = Vector3.zero;
     public GameEntity target;
 
     /// <summary>
