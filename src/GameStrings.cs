@@ -183,8 +183,7 @@ public class GameStrings
 
     public  static void CheckLocalization()
     {
-        System.Reflection.FieldInfo[] fi = Instance.GetType().GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public);
-        foreach (System.Reflection.FieldInfo field in fi)
+        foreach (System.Reflection.FieldInfo field in Instance.GetType().GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public))
         {
             if (field.FieldType == typeof(string))
             {
