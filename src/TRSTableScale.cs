@@ -203,9 +203,7 @@ public class TRSTableScale : MonoBehaviour
             }
         }
 
-        float t = Mathf.InverseLerp(min.value, max.value, value);
-
-        return t;
+        return Mathf.InverseLerp(min.value, max.value, value);
     }
 
     private void InitValues()
@@ -220,8 +218,7 @@ public class TRSTableScale : MonoBehaviour
 
             for (int i = 0; i < elementsForParameters.Count; i++)
             {
-                TRSTableScaleValue tableScaleValue;
-                tableScaleValue = new TRSTableScaleValue();
+                TRSTableScaleValue tableScaleValue = new TRSTableScaleValue();
                 tableScaleValue.value = oneTableValue * i;
                 tableScaleValues.Add(tableScaleValue);
             }
@@ -278,7 +275,7 @@ public class TRSTableScale : MonoBehaviour
                     }
                     else
                     {
-                        GameObject clone = (GameObject)GameObject.Instantiate(modelElementForGeneration);
+                        GameObject clone = GameObject.Instantiate(modelElementForGeneration);
                         clone.transform.parent = parentGeneratedElementsTransform;
                         clone.transform.localPosition = trsTableScaleValue.translate;
                         clone.transform.localScale = trsTableScaleValue.scale;
