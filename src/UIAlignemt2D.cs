@@ -9,8 +9,7 @@ public class UIAlignemt2D : CachedMonoBehaviour
     {
         // Child anchors and resizers not set to run once are refreshed first, so the bounds below
         // use their current layout.
-        UIAnchor[] anchors = GetComponentsInChildren<UIAnchor>(true);
-        foreach (UIAnchor anchor in anchors)
+        foreach (UIAnchor anchor in GetComponentsInChildren<UIAnchor>(true))
         {
             if (!anchor.runOnlyOnce)
             {
@@ -18,8 +17,7 @@ public class UIAlignemt2D : CachedMonoBehaviour
             }
         }
 
-        UIWidgetResize[] resizers = GetComponentsInChildren<UIWidgetResize>(true);
-        foreach (UIWidgetResize resizer in resizers)
+        foreach (UIWidgetResize resizer in GetComponentsInChildren<UIWidgetResize>(true))
         {
             if (!resizer.runOnlyOnce)
             {
