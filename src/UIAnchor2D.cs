@@ -13,14 +13,14 @@ public class UIAnchor2D : UIAnchor
     /// </summary>
     public override void Update()
     {
-        Vector3 v0 = mTrans.localPosition;
+        Vector3 oldPosition = mTrans.localPosition;
         base.Update();
-        Vector3 v1 = mTrans.localPosition;
+        Vector3 newPosition = mTrans.localPosition;
 
-        if (v1.z != v0.z || v1.x != v0.x || v1.y != v0.y)
+        if (newPosition.z != oldPosition.z || newPosition.x != oldPosition.x || newPosition.y != oldPosition.y)
         {
-            v1 = new Vector3(anchorX ? v1.x : v0.x, anchorY ? v1.y : v0.y, v0.z);
-            mTrans.localPosition = v1;
+            newPosition = new Vector3(anchorX ? newPosition.x : oldPosition.x, anchorY ? newPosition.y : oldPosition.y, oldPosition.z);
+            mTrans.localPosition = newPosition;
         }
     }
 }
