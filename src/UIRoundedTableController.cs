@@ -85,10 +85,9 @@ public class UIRoundedTableController : IgnoreTimeScale
 	{
 		get
 		{
-			Rect r = new Rect(ClipPanel.clipRange.x - ClipPanel.clipRange.z/2f,
+			return new Rect(ClipPanel.clipRange.x - ClipPanel.clipRange.z/2f,
 			                      ClipPanel.clipRange.y - ClipPanel.clipRange.w/2f,
 			                      ClipPanel.clipRange.z, ClipPanel.clipRange.w);
-			return r;
 		}
 	}
 
@@ -356,9 +355,7 @@ public class UIRoundedTableController : IgnoreTimeScale
 			
 			// Turning about -z is clockwise, so each cell's up axis points outward along its
 			// radius.
-			Quaternion R = Quaternion.AngleAxis ( angleDeg, Vector3.back );
-			
-			T.rotation = R;
+			T.rotation = Quaternion.AngleAxis ( angleDeg, Vector3.back );
 			
 			Vector3 T_local = new Vector3 ( this.center.x + dr * Mathf.Sin ( angleDeg * Mathf.Deg2Rad ), 
 			                               this.center.y + dr * Mathf.Cos ( angleDeg * Mathf.Deg2Rad), 
@@ -380,7 +377,7 @@ public class UIRoundedTableController : IgnoreTimeScale
 		else {
             if (cellPrefab != null)
             {
-                cell = Instantiate(cellPrefab) as GameObject;
+                cell = Instantiate(cellPrefab);
             }
             else
             {
@@ -433,7 +430,7 @@ public class UIRoundedTableController : IgnoreTimeScale
 
 		// Index * sector brings that cell to the start of the arc. Values past maxRotation spring
 		// back in LateUpdate.
-		this.rotation = (float)index * sectorAngleDeg;
+		this.rotation = index * sectorAngleDeg;
 	}
 	
 	#endregion
@@ -447,9 +444,7 @@ public class UIRoundedTableController : IgnoreTimeScale
 		
 		Vector2 v = intersectionPoint - c;
 		
-		float result = SignedVectorAngle ( ri, v, new Vector3 ( c.x, c.y, -1f ), -1f );
-		
-		return result;
+		return SignedVectorAngle ( ri, v, new Vector3 ( c.x, c.y, -1f ), -1f );
 	}
 	
 	private List<float> FindIntersectionPointsAngles ( Vector2 referencePoint, Vector2 c, float r, List<Vector2> intersectionPoints )
@@ -722,14 +717,14 @@ public class UIRoundedTableController : IgnoreTimeScale
 		
 		Vector3 worldCenter = this.transform.TransformPoint ( center );
 		
-		Vector2 mLastDir = mLastPos - worldCenter;
+		Vector2 lastDir = mLastPos - worldCenter;
 		Vector2 currentDir = currentPos - worldCenter;
 		
 		Vector3 normal = new Vector3 ( center.x, center.y, 1f );
 		
 		// The +1 z makes counter-clockwise drags positive, which raises rotation and turns the
 		// cells the same way.
-		float angle = SignedVectorAngle( mLastDir, currentDir, normal );
+		float angle = SignedVectorAngle( lastDir, currentDir, normal );
 
 		// The full angle is summed for inertia, before any halving.
 		mDragAngleDistance += angle;
@@ -764,9 +759,7 @@ public class UIRoundedTableController : IgnoreTimeScale
 			if (mDecelerationVelocity != 0f)
 			{
 				// Inertia may carry past the ends; the spring below pulls it back.
-				float offsetRotation = mDecelerationVelocity * delta;
-				
-				rotation += offsetRotation;
+				rotation += mDecelerationVelocity * delta;
 
                 mDecelerationVelocity = NGUIMath.SpringLerp(mDecelerationVelocity, 0f, 5f, delta);
 
