@@ -2,11 +2,7 @@ using UnityEngine;
 
 public class EnemyUIEventListener : MonoBehaviour
 {
-  public EnemyUIEventListener.OnDeadAnimationFinished onDeadAnimationFinishedDelegates;
-
-  public EnemyUIEventListener()
-    {
-    }
+  public OnDeadAnimationFinished onDeadAnimationFinishedDelegates;
 
   private void OnDeadAnimationFinish()
   {
