@@ -104,7 +104,7 @@ public class AnalyticsManager : MonoBehaviour
     {
         GameObject prefabGameAnalyticsV4 = (GameObject)Resources.Load ("GAv4");       
 
-        GameObject clone = (GameObject)GameObject.Instantiate (
+        GameObject clone = GameObject.Instantiate (
             prefabGameAnalyticsV4);
         clone.transform.parent = this.transform;
         googleAnalytics = clone.GetComponent<GoogleAnalyticsV4> ();

@@ -132,7 +132,7 @@ public class PlayerCharacterController : CharacterController
 		if(!playerSkinController) {
 			// The saved SkinId must be a key in AllSkinsIds, or the dictionary lookup throws.
 			GameObject playerSkinGo = ResourcesManager.Load(PlayerData.Instance.AllSkinsIds[PlayerData.Instance.SkinId].GetPrefabPath()) as GameObject;
-			GameObject playerSkinInstanceGO = (GameObject)Instantiate(playerSkinGo);
+			GameObject playerSkinInstanceGO = Instantiate(playerSkinGo);
 			Transform playerSkinTransform = playerSkinInstanceGO.transform;
 			playerSkinTransform.parent = skinAnchorTransform;
 			playerSkinTransform.localPosition = Vector3.zero;
@@ -145,7 +145,7 @@ public class PlayerCharacterController : CharacterController
 	private BaseWeaponController AddDefaultWeapon() {
 		GameObject weaponGo = ResourcesManager.Load(string.Format("Prefabs/Weapons/{0}", defaultEWeaponType)) as GameObject;
 		if(weaponGo != null) {
-			GameObject weaponInstanceGO = (GameObject)Instantiate(weaponGo);
+			GameObject weaponInstanceGO = Instantiate(weaponGo);
 			Transform weaponTransform = weaponInstanceGO.transform;
 			weaponTransform.parent = PlayerSkinController.WeaponAnchorTransform;
 			weaponTransform.localPosition = Vector3.zero;

@@ -83,7 +83,7 @@ public class BaseSpawnerMapObject : MonoBehaviour {
 		return summ;
 	}
 	private void Spawn(GameEntity entity) {
-		GameObject entityObj = Instantiate (entity.gameObject, gameObject.transform.position, Quaternion.Euler (new Vector3 ())) as GameObject;
+		GameObject entityObj = Instantiate (entity.gameObject, gameObject.transform.position, Quaternion.Euler (new Vector3 ()));
 		entityObj.transform.parent = gameObject.transform;
 		BasePickupableObjectController controller = entityObj.GetComponent<BasePickupableObjectController> ();
 		controller.TimeLiveObject	=	GameConstants.maxLiveTimeForSpawnableObjectsFromMapSpawn;

@@ -26,7 +26,7 @@ public class WeaponPickupController : BasePickupController
 		if (weaponPickupableObjectController != null)
 		{
 			GameObject weaponGameObject = ResourcesManager.Load(string.Format("Prefabs/Weapons/{0}", weaponPickupableObjectController.WeaponType)) as GameObject;
-			GameObject weaponGameObjectClone = Object.Instantiate(weaponGameObject) as GameObject;
+			GameObject weaponGameObjectClone = Object.Instantiate(weaponGameObject);
 			
 			BaseWeaponController oldWeaponController = parent.CharacterData.CurrWeaponController;
 			BaseWeaponController newWeaponController = weaponGameObjectClone.GetComponent<BaseWeaponController>();
