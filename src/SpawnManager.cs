@@ -117,8 +117,7 @@ public	class	EnemiesSpawnerController	:	SpawnerController
 					result.InitFromPrototype (prototypeCtrl);
 					result.ZombieData	=	this.zombieCharacterData;
 					if (additionalEntity) {
-						EnemyCharacterController enemyCtrl	=	(EnemyCharacterController)result;
-						enemyCtrl.spawnedEntityOnDead	=	this.additionalEntity;
+						result.spawnedEntityOnDead	=	this.additionalEntity;
 					}
 					EventsManager.FireImmediate (EGameEvent.OnGameEntitySpawn, new SpawnEntityEvent (result, this));
 

@@ -133,8 +133,7 @@ public class SpawnerController : GameEntity
 
                     if (additionalEntity && result is EnemyCharacterController)
                     {
-                        EnemyCharacterController enemyCtrl = (EnemyCharacterController)result;
-                        enemyCtrl.spawnedEntityOnDead = additionalEntity;
+                        ((EnemyCharacterController)result).spawnedEntityOnDead = additionalEntity;
                     }
 
                     EventsManager.FireImmediate(EGameEvent.OnGameEntitySpawn, new SpawnEntityEvent(result, this));
