@@ -48,12 +48,12 @@ public class BaseSpawnerMapObject : MonoBehaviour {
 			}
 			int weightsSumma = CalcWeightsSumma (objectsFromRandomStack);
 			float randomValue = Random.Range (0f, 1f);
-			float tmpValue = 0;
+			float accumulatedProportion = 0;
 			GameEntity resultEntity = null;
 			foreach (SpawnerMapObjectDesc desc in objectsFromRandomStack) {
 				resultEntity = desc.entity;
-				tmpValue += (float)desc.weight / (float)weightsSumma;
-				if (tmpValue >= randomValue) {
+				accumulatedProportion += (float)desc.weight / (float)weightsSumma;
+				if (accumulatedProportion >= randomValue) {
 					break;
 				}
 			}
