@@ -113,7 +113,7 @@ public class PlayerData : MonoBehaviour {
     {
         get
         {
-            return _countPlayedGames; ;
+            return _countPlayedGames;
         }
         set
         {
@@ -362,7 +362,7 @@ public class PlayerData : MonoBehaviour {
 		// sort 
 		raritys.Sort((x, y) => { return x.CompareTo(y); });
 
-		int percentChance = UnityEngine.Random.Range(0, (int)GameConstants.maxPercentForRandomRande);
+		int percentChance = UnityEngine.Random.Range(0, GameConstants.maxPercentForRandomRande);
 		int currRarity = 0;
 		foreach(var rarity in raritys) {
 			List<SkinPlayerData> skinsThisRarity = skinsByRarity[rarity];
