@@ -53,8 +53,8 @@ public class SkinPlayerData {
 
 		string rarityString = node.GetAttribute("rarity");
 		rarity = !string.IsNullOrEmpty(rarityString) ? int.Parse(rarityString) : 0;
-		string activeNode = node.GetAttribute("active");
-		active = !string.IsNullOrEmpty(activeNode) ? bool.Parse(activeNode) : false;
+		string activeString = node.GetAttribute("active");
+		active = !string.IsNullOrEmpty(activeString) ? bool.Parse(activeString) : false;
 
 		return true;
 	}
@@ -367,14 +367,14 @@ public class PlayerData : MonoBehaviour {
 		foreach(var rarity in raritys) {
 			List<SkinPlayerData> skinsThisRarity = skinsByRarity[rarity];
 			if(rarity + currRarity > percentChance) {
-				int randomMax = 1; // to get first in case of not find any other
+				int randomIndex = 1; // to get first in case of not find any other
 				int tries = 3;
 				do {
-					randomMax = UnityEngine.Random.Range(0, skinsThisRarity.Count);
+					randomIndex = UnityEngine.Random.Range(0, skinsThisRarity.Count);
 					tries--;
-				} while(!Instance.AllActiveSkinsIds.ContainsKey(randomMax) && tries > 0);
+				} while(!Instance.AllActiveSkinsIds.ContainsKey(randomIndex) && tries > 0);
 
-				SkinPlayerData skin = skinsThisRarity[randomMax];
+				SkinPlayerData skin = skinsThisRarity[randomIndex];
 				return skin.id;
 			}
 			currRarity += rarity;
