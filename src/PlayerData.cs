@@ -374,8 +374,7 @@ public class PlayerData : MonoBehaviour {
 					tries--;
 				} while(!Instance.AllActiveSkinsIds.ContainsKey(randomIndex) && tries > 0);
 
-				SkinPlayerData skin = skinsThisRarity[randomIndex];
-				return skin.id;
+				return skinsThisRarity[randomIndex].id;
 			}
 			currRarity += rarity;
 		}
@@ -450,8 +449,7 @@ public class PlayerData : MonoBehaviour {
 
 					string name = childNode.GetAttribute("name"); // no names in data xml, only here
 					if(AllSkinsIds.ContainsKey(id)) {
-						SkinPlayerData skinData = AllSkinsIds[id];
-						skinData.name = name;
+						AllSkinsIds[id].name = name;
 					}
 				} else {
 					Debug.LogError("ERROR: PlayerDataL: SkinPlayerData: node is null");
