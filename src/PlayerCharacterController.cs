@@ -371,8 +371,8 @@ public class PlayerCharacterController : CharacterController
 		}
 	}
 
-	private void OnGameEntitySpawn(System.Object obj) {
-		SpawnEntityEvent spawnEntityEvent = (SpawnEntityEvent)obj;
+	private void OnGameEntitySpawn(System.Object eventDesc) {
+		SpawnEntityEvent spawnEntityEvent = (SpawnEntityEvent)eventDesc;
 
 		FirearmsWeaponController firearmsWeaponController = PlayerCharacterData.CurrWeaponController as FirearmsWeaponController;
 		if(firearmsWeaponController != null && spawnEntityEvent.spawnerController == firearmsWeaponController.BulletSpawnerCtrl && spawnEntityEvent.spawnerController == firearmsWeaponController.BulletSpawnerCtrl) {
