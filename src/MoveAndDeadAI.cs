@@ -130,8 +130,8 @@ public class MoveAndDeadAI : BaseEnemyAI
 	{
 		base.SetTarget(target);
 
-		float moveOne = 70.0f;
-		float moveTwo = 50.0f;
+		float moveAlongX = 70.0f;
+		float moveAlongZ = 50.0f;
 
 		//ищем позицию для вражины
 		Vector3 curPos = ParentCtrl.GetPosition();
@@ -145,17 +145,17 @@ public class MoveAndDeadAI : BaseEnemyAI
 			if(direction.z < 0)//низ  направо
 			{
 				if(Mathf.Abs(direction.x) < Mathf.Abs(direction.z))
-					movementDirection = curPos + Vector3.back * moveTwo;
+					movementDirection = curPos + Vector3.back * moveAlongZ;
 				else
-					movementDirection = curPos + Vector3.right * moveOne;
+					movementDirection = curPos + Vector3.right * moveAlongX;
 				
 			}
 			else//верх направо
 			{
 				if(Mathf.Abs(direction.x) < Mathf.Abs(direction.z))
-					movementDirection = curPos + Vector3.forward * moveTwo;
+					movementDirection = curPos + Vector3.forward * moveAlongZ;
 				else
-					movementDirection = curPos + Vector3.right * moveOne;
+					movementDirection = curPos + Vector3.right * moveAlongX;
 				
 			}
 		}
@@ -164,17 +164,17 @@ public class MoveAndDeadAI : BaseEnemyAI
 			if(direction.z < 0)//низ налево
 			{
 				if(Mathf.Abs(direction.x) < Mathf.Abs(direction.z))
-					movementDirection = curPos + Vector3.back * moveTwo;
+					movementDirection = curPos + Vector3.back * moveAlongZ;
 				else
-					movementDirection = curPos + Vector3.left * moveOne;
+					movementDirection = curPos + Vector3.left * moveAlongX;
 				
 			}
 			else//верх налево
 			{
 				if(Mathf.Abs(direction.x) < Mathf.Abs(direction.z))
-					movementDirection = curPos + Vector3.forward * moveTwo;
+					movementDirection = curPos + Vector3.forward * moveAlongZ;
 				else
-					movementDirection = curPos + Vector3.left * moveOne;
+					movementDirection = curPos + Vector3.left * moveAlongX;
 			}
 		}
 	}
