@@ -90,7 +90,7 @@ public class UIDeckController : MonoBehaviour
 				maxDistanceBetweenCells);
 			bigDistance = smallDistance + (bigWidth - smallWidth) * 0.5f;
 			Vector3 center = Vector3.zero;
-			float encPlusDistance = 0;
+			float nextCellDistance = 0;
 			for (int j = 0; j < elements.Count; j++) {
 				GameObject cell = elements [j];
 				Vector3 newScale = j == selectedElementIndex ? Vector3.one * maxElementSize : Vector3.one * minElementSize;
@@ -114,7 +114,7 @@ public class UIDeckController : MonoBehaviour
 				
 				// The first cell sits at the origin. Each later gap uses the distance chosen by
 				// the previous iteration.
-				center += direction * encPlusDistance;
+				center += direction * nextCellDistance;
 				cell.transform.localPosition = center;
 
 				// Z falls toward the selected cell from both sides. Example: 5 cells, selected 2,
@@ -126,7 +126,7 @@ public class UIDeckController : MonoBehaviour
 				                                            	(j - elements.Count) * zIndexOffset + defaultZIndex);
 				
 				// Both gaps touching the selected cell use bigDistance.
-				encPlusDistance = j == selectedElementIndex || (j+1) == selectedElementIndex ? bigDistance : smallDistance;
+				nextCellDistance = j == selectedElementIndex || (j+1) == selectedElementIndex ? bigDistance : smallDistance;
 			}
 		}
 	}
