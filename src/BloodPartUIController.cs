@@ -98,9 +98,8 @@ public class BloodPartUIController : MonoBehaviour
             {
                 Transform bloodPartMovableGroupTransform = movableGroupUIController.transform;
 
-                GameObject bloodPartMovableGroupGameObject = (GameObject)GameObject.Instantiate(bloodPartMovableGroupTransform.gameObject);
+                GameObject bloodPartMovableGroupGameObject = GameObject.Instantiate(bloodPartMovableGroupTransform.gameObject);
                 Transform bloodPartMovableGroupGameObjectTransform = bloodPartMovableGroupGameObject.transform;
-                bloodPartMovableGroupGameObjectTransform = bloodPartMovableGroupGameObject.transform;
                 bloodPartMovableGroupGameObjectTransform.parent = bloodPartMovableGroupTransform.parent;
                 bloodPartMovableGroupGameObjectTransform.localPosition = bloodPartMovableGroupTransform.localPosition;
                 bloodPartMovableGroupGameObjectTransform.localEulerAngles = bloodPartMovableGroupTransform.localEulerAngles;
