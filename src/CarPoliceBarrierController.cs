@@ -90,8 +90,7 @@ public class CarPoliceBarrierController : BarrierController
     {
         int randomIndex = UnityEngine.Random.Range(0, localAudioClips.Count);
 
-        AudioClip audioClip = localAudioClips[randomIndex];
-        localAudioSource.PlayOneShot(audioClip);
+        localAudioSource.PlayOneShot(localAudioClips[randomIndex]);
 
         Invoke("PlayRandomLocalAudioClip", RandomLocalAudioClipDelay);
     }
