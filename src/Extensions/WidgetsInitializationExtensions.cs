@@ -97,10 +97,10 @@ namespace Extensions
 					cells = grid_.GetSortedCells();
 					for(int i = 0; i < count; i++)
 					{
-						var go = cells[i];
-						NGUITools.SetActive(go, true);
+						var cellGameObject = cells[i];
+						NGUITools.SetActive(cellGameObject, true);
 					
-						var cell = go.GetComponent<UICountableItemCell>();
+						var cell = cellGameObject.GetComponent<UICountableItemCell>();
 						if(cell != null)
 						{
 							if(atlas_ != null && i < uvs_.Count && cell.iconTexture != null)
@@ -150,10 +150,10 @@ namespace Extensions
 				if(button != null)
 				{
 					// Only the first label found, inactive children included, gets the text.
-					var label = button.GetComponentsInChildren<UILabel>(true);
-					if(label.Length > 0)
+					var labels = button.GetComponentsInChildren<UILabel>(true);
+					if(labels.Length > 0)
 					{
-						label[0].text = string.Empty;
+						labels[0].text = string.Empty;
 					}
 					
 					NGUITools.SetActive(button.gameObject, false);
@@ -162,10 +162,10 @@ namespace Extensions
 			else if(button != null)
 			{
 				NGUITools.SetActive(button.gameObject, true);
-				var label = button.GetComponentsInChildren<UILabel>(true);
-				if(label.Length > 0)
+				var labels = button.GetComponentsInChildren<UILabel>(true);
+				if(labels.Length > 0)
 				{
-					label[0].text = text;
+					labels[0].text = text;
 				}
 			}
 		}
