@@ -27,9 +27,9 @@ public class GameFXManager : UIController
         EventsManager.RemoveSimpleDelegate(EGameEvent.OnPlayerTakeDamage, OnPlayerTakeDamage);
     }
     
-    void OnBulletDamageInfliction(object obj)
+    void OnBulletDamageInfliction(object eventDesc)
     {
-        BulletDamageDesc bulletDamageDesc = (BulletDamageDesc)obj;
+        BulletDamageDesc bulletDamageDesc = (BulletDamageDesc)eventDesc;
         if(bulletDamageDesc.target)
         {
             if(bulletDamageDesc.target is EnemyCharacterController)
@@ -60,9 +60,9 @@ public class GameFXManager : UIController
         }
     }
     
-    void OnPlayerTakeDamage(object obj)
+    void OnPlayerTakeDamage(object eventDesc)
     {
-        PlayerTakeDamageDesc playerTakeDamageDesc = (PlayerTakeDamageDesc)obj;
+        PlayerTakeDamageDesc playerTakeDamageDesc = (PlayerTakeDamageDesc)eventDesc;
         ParticleSystem playerTakeDamagePS = PopFromPool(playerTakeDamageParticleSystemPool, playerTakeDamageParticleSystem);
         playerTakeDamagePS.transform.position = playerTakeDamageDesc.position;
         playerTakeDamagePS.transform.forward = playerTakeDamageDesc.direction;
@@ -86,14 +86,14 @@ public class GameFXManager : UIController
         }
         else
         {
-            GameObject obj = Instantiate(modelParticleSystem.gameObject) as GameObject;
-            Transform cachedTransform = obj.transform;
+            GameObject particleSystemGameObject = Instantiate(modelParticleSystem.gameObject);
+            Transform cachedTransform = particleSystemGameObject.transform;
             cachedTransform.parent = modelParticleSystem.transform.parent;
             cachedTransform.localPosition = Vector3.zero;
             cachedTransform.localEulerAngles = Vector3.zero;
             cachedTransform.localScale = modelParticleSystem.transform.localScale;
             
-            result = obj.GetComponent<ParticleSystem>();
+            result = particleSystemGameObject.GetComponent<ParticleSystem>();
         }
         
         if(result)
@@ -126,9 +126,7 @@ public class GameFXManager : UIController
     
     private float GetParticleSystemFinishPeriod(ParticleSystem particleSystem)
     {
-        float delay = particleSystem.duration + particleSystem.startDelay + particleSystem.startLifetime;
-        
-        return delay;
+        return particleSystem.duration + particleSystem.startDelay + particleSystem.startLifetime;
     }
 
 
