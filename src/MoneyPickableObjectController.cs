@@ -8,8 +8,6 @@ public class MoneyPickableObjectController : BasePickupableObjectController
 	
 	protected override BasePickupController FindPickupController(GameObject gObject)
 	{
-		MoneyPickupController basePickupController = gObject.GetComponent<MoneyPickupController>();
-		
-		return basePickupController;
+		return gObject.GetComponent<MoneyPickupController>();
 	}
 }
