@@ -214,8 +214,7 @@ public static class PlayerPrefsManager
 			}
 			string currentLocale = GetString(key_locale, Locale.EN.ToString(), false);
 			// Enum.Parse throws if the stored string is not a Locale name.
-			Locale locale = (Locale)System.Enum.Parse(typeof(Locale), currentLocale);
-			return locale;
+			return (Locale)System.Enum.Parse(typeof(Locale), currentLocale);
 		}
 		set {
 			SetString(key_locale, value.ToString(), false);
