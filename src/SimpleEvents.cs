@@ -6,10 +6,6 @@ public class SimpleEvent
 	public delegate void OnFiredEvent(object eventDesc);
 	public OnFiredEvent onFireEventDelegates;
 
-	public SimpleEvent()
-	{
-	}
-
 	public void Publish(object eventDesc)
 	{
 		if (onFireEventDelegates != null)
@@ -57,9 +53,9 @@ public class EventsManager : MonoBehaviour
 		List<LateSimpleEvent> lateSimpleEventsCopy = new List<LateSimpleEvent>(lateSimpleEvents);
 		lateSimpleEvents.Clear();
 
-		foreach (var l in lateSimpleEventsCopy)
+		foreach (var lateSimpleEvent in lateSimpleEventsCopy)
 		{
-			l.SimpleEvent.Publish(l.EventDesc);
+			lateSimpleEvent.SimpleEvent.Publish(lateSimpleEvent.EventDesc);
 		}
 	}
 
