@@ -95,8 +95,7 @@ public class GoldenAI : BaseEnemyAI
 					positionForAway = ctrlPosition + Vector3.forward * 25.0f;
 				else positionForAway = ctrlPosition + Vector3.back * 25.0f;
 
-				bool isVisible = myRenderer.isVisible;
-				if(isVisible == false)
+				if(myRenderer.isVisible == false)
 					Invoke("destroyMe", 0.0f);
 
 				return positionForAway;
