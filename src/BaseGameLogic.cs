@@ -533,15 +533,15 @@ public class BaseGameLogic : MonoBehaviour
     {
     }
 
-    void OnRemoveEnemy(System.Object obj)
+    void OnRemoveEnemy(System.Object eventDesc)
     {
-        EnemyCharacterController enemyCharacterController = (EnemyCharacterController)obj;
+        EnemyCharacterController enemyCharacterController = (EnemyCharacterController)eventDesc;
         RemoveGameEntity(enemyCharacterController);
     }
 
-    void OnEnemyDead(System.Object obj)
+    void OnEnemyDead(System.Object eventDesc)
     {
-        EnemyCharacterController enemyCharacterController = (EnemyCharacterController)obj;
+        EnemyCharacterController enemyCharacterController = (EnemyCharacterController)eventDesc;
         if (enemyCharacterController.IsKilled)
         {
             countKilledZombies += 1;

@@ -96,9 +96,9 @@ public abstract class BasePickupableObjectController : GameEntity
 		EventsManager.RemoveSimpleDelegate(EGameEvent.OnGameStateChanged, OnGameStateChanged);
 	}
 
-	protected virtual void OnDestroyPickupableObject(object obj)
+	protected virtual void OnDestroyPickupableObject(object eventDesc)
 	{
-		BasePickupableObjectController pickupableObject = (BasePickupableObjectController) obj;
+		BasePickupableObjectController pickupableObject = (BasePickupableObjectController) eventDesc;
 		
 		if (pickupableObject == this)
 		{

@@ -1361,15 +1361,15 @@ public class GameUIManager : UIController
         PlayerData.Instance.onCoinsUpdatedDelegates -= OnPlayerCoinsUpdated;
     }
 
-    private void OnPlayerSpawned(object obj)
+    private void OnPlayerSpawned(object eventDesc)
     {
-        PlayerCharacterController playerCharacterController = (PlayerCharacterController)obj;
+        PlayerCharacterController playerCharacterController = (PlayerCharacterController)eventDesc;
         lastHealthValue = playerCharacterController.PlayerCharacterData.Health;
     }
 
-    private void OnDestroyPickupableObject(object obj)
+    private void OnDestroyPickupableObject(object eventDesc)
     {
-        BasePickupableObjectController pickupableObjectController = (BasePickupableObjectController)obj;
+        BasePickupableObjectController pickupableObjectController = (BasePickupableObjectController)eventDesc;
         if (pickupableObjectController.PopupMessage != null && !string.IsNullOrEmpty(pickupableObjectController.PopupMessage.Trim()) && pickupableObjectController.IsPickuped)
         {
             ShowPopupMessage(pickupableObjectController.PopupMessage, pickupableObjectController.PopupMessageColor);
