@@ -381,7 +381,7 @@ public class BaseGameLogic : MonoBehaviour
             Destroy(playerCtrl.gameObject);
         }
 
-        GameObject player = Instantiate(playerObject) as GameObject;
+        GameObject player = Instantiate(playerObject);
         player.transform.parent = mapObjectTransform;
         player.transform.localPosition = spawnPosition;
         playerCtrl = player.GetComponent<PlayerCharacterController>();

@@ -51,7 +51,7 @@ public class GameCameraController : MonoBehaviour
         momentsRecorder = GetComponent<Moments.Recorder>();
         
         GameObject prefab = ResourcesManager.Load("Prefabs/MapObjects/Trash/FireBorder") as GameObject;
-        GameObject clonedObj = Instantiate(prefab) as GameObject;
+        GameObject clonedObj = Instantiate(prefab);
         borderTransform = clonedObj.transform;
         
         Vector3 leftEndOfZone = constraitBound.center - constraitBound.size/2f;
